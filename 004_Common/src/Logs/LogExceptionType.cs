@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Common.Logs
+{
+    /// <summary>
+    /// Kinds of logging failure, marked for data contract serialization.
+    /// </summary>
+    public enum LogExceptionType
+    {
+        [EnumMember]
+        InconsistentConfiguration,
+        [EnumMember]
+        Undefined,
+    }
+}

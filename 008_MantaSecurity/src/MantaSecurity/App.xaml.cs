@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MantaSecurity
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,11 @@
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.17929")]
+[System.SerializableAttribute()]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+public enum UsersUserLevel {
+    
+    SystemAdministrator,
+    
+    UserAdministrator,
+    
+    User,
+}
