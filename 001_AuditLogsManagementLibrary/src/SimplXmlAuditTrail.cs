@@ -7,7 +7,7 @@ using System.Text;
 using System.Xml;
 using Common;
 using Common.Logs;
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 
 #endregion
 

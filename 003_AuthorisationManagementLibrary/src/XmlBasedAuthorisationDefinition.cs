@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 
 namespace AuthorisationManagementLibrary
 {

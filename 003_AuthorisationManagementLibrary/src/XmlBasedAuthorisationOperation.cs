@@ -1,4 +1,4 @@
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 
 namespace AuthorisationManagementLibrary
 {

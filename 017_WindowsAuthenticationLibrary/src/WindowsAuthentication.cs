@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 using System.Security;
 using System.Security.Principal;
 using System.Security.Permissions;

@@ -3,7 +3,7 @@ using System.IO;
 using System.ServiceModel;
 using Common.Helpers;
 using Common.Logs;
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 using WindowsServiceAuditTrailLibrary.AuditTrailWebServiceReference;
 
 namespace WindowsServiceAuditTrailLibrary {

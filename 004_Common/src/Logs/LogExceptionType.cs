@@ -5,6 +5,7 @@ namespace Common.Logs
     /// <summary>
     /// Kinds of logging failure, marked for data contract serialization.
     /// </summary>
+    [DataContract]
     public enum LogExceptionType
     {
         [EnumMember]

@@ -8,7 +8,7 @@ namespace WindowsServiceAuditTrailLibrary.AuditTrailWebServiceReference {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AuditTrailWebService/Initialise", ReplyAction="http://tempuri.org/AuditTrailWebService/InitialiseResponse")]
         [System.ServiceModel.FaultContractAttribute(typeof(Common.Logs.LogExceptionDetails), Action="http://tempuri.org/AuditTrailWebService/InitialiseLogExceptionDetailsFault", Name="LogExceptionDetails", Namespace="http://schemas.datacontract.org/2004/07/Common.Logs")]
-        void Initialise(string logFolder, string masterFileName, NormeRex.PlugIns.Interfaces.Security.LogFileInitFrequency fileInitFrequency);
+        void Initialise(string logFolder, string masterFileName, MyAssays.PlugIns.Interfaces.Security.LogFileInitFrequency fileInitFrequency);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/AuditTrailWebService/AddEntry", ReplyAction="http://tempuri.org/AuditTrailWebService/AddEntryResponse")]
         [System.ServiceModel.FaultContractAttribute(typeof(Common.Logs.LogExceptionDetails), Action="http://tempuri.org/AuditTrailWebService/AddEntryLogExceptionDetailsFault", Name="LogExceptionDetails", Namespace="http://schemas.datacontract.org/2004/07/Common.Logs")]
@@ -47,7 +47,7 @@ namespace WindowsServiceAuditTrailLibrary.AuditTrailWebServiceReference {
                 base(binding, remoteAddress) {
         }
         
-        public void Initialise(string logFolder, string masterFileName, NormeRex.PlugIns.Interfaces.Security.LogFileInitFrequency fileInitFrequency) {
+        public void Initialise(string logFolder, string masterFileName, MyAssays.PlugIns.Interfaces.Security.LogFileInitFrequency fileInitFrequency) {
             base.Channel.Initialise(logFolder, masterFileName, fileInitFrequency);
         }
         

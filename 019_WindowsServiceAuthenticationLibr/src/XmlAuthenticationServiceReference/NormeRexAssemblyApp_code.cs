@@ -96,7 +96,7 @@ namespace WindowsServiceAuthenticationLibrary.XmlAuthenticationServiceReference 
     public interface XmlAuthenticationServiceCallback {
         
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/XmlAuthenticationService/OnLoggedOut")]
-        void OnLoggedOut(string userName, NormeRex.PlugIns.Interfaces.Security.LogOutType logOutType);
+        void OnLoggedOut(string userName, MyAssays.PlugIns.Interfaces.Security.LogOutType logOutType);
     }
 }
 

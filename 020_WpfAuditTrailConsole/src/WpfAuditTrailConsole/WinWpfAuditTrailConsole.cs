@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Threading;
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 
 namespace WpfAuditTrailConsole
 {

@@ -10,7 +10,7 @@ using Common.UI;
 using Common.UI.ViewModels;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using NormeRex.PlugIns.Interfaces.Security;
+using MyAssays.PlugIns.Interfaces.Security;
 
 namespace WpfAuditTrailConsole.ViewModels
 {
