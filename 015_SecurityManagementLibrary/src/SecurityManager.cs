@@ -511,7 +511,7 @@ namespace SecurityManagementLibrary
             }
             if ((_userManagement.ConsoleAccess & SecurityLevels.SystemAdministrator) > 0)
             {
-                return level == UserLevel.SystemAdministrator || level == UserLevel.Administrator;
+                return level == UserLevel.SystemAdministrator || level == UserLevel.UserAdministrator;
             }
             return false;
         }

@@ -142,7 +142,7 @@ namespace SecurityManagementLibrary
         #region Audit trail record build methods
 
         /// <summary>
-        /// Example: "UserName=u1;FullName=;Enabled=true;Locked=false;Group=;Level=BasicLevel". Null
+        /// Example: "UserName=u1;FullName=;Enabled=true;Locked=false;Group=;Level=User". Null
         /// strings concatenate as empty, and the password fields are omitted.
         /// </summary>
         private string BuildAuditTrailRecord(IUserSettings settings)

@@ -31,7 +31,7 @@ namespace SecurityManagementLibrary
 
         public UserSettings(string userName, string fullName, string password, 
                             DateTime lastPasswordChange, IEnumerable<string> passwordHistory,
-                            bool isEnabled, bool isLocked, UserLevel level = UserLevel.BasicLevel, 
+                            bool isEnabled, bool isLocked, UserLevel level = UserLevel.User, 
                             string userGroup = "", string lastLoginAttempt = null)
         {
             UserName = userName;

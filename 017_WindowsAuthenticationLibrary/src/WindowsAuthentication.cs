@@ -8,7 +8,6 @@ using System.Windows;
 using System.Runtime.InteropServices;
 using Common;
 using XmlAuthenticationLibrary;
-using NormeRex.PlugIns.Prototypes.Security;
 
 namespace WindowsAuthenticationLibrary
 {
@@ -88,7 +87,7 @@ namespace WindowsAuthenticationLibrary
             get 
             {
                 // The same level applies to every user.
-                return SecurityLevels.Technician;
+                return SecurityLevels.WindowsAdministrator;
             }
         }
 
@@ -107,7 +106,7 @@ namespace WindowsAuthenticationLibrary
             // unknown name still gets null.
             if (settings == null && userName == (string)LoggedInUser)
             {
-                return new WindowsUserSettings(userName, userName, true, false, UserLevel.Admin, "", null);
+                return new WindowsUserSettings(userName, userName, true, false, UserLevel.UserAdministrator, "", null);
             }
             return settings;
         }

@@ -62,7 +62,7 @@ namespace WindowsAuthenticationLibrary
         /// <param name="level">The user's security level.</param>
         /// <param name="userGroup">The name of the group to which this user belongs.</param>
         /// <param name="lastLoginAttempt">The time of last login attempt.</param>
-        public WindowsUserSettings(string userName, string fullName, bool isEnabled, bool isLocked, UserLevel level = UserLevel.View, string userGroup = "", string lastLoginAttempt = null)
+        public WindowsUserSettings(string userName, string fullName, bool isEnabled, bool isLocked, UserLevel level = UserLevel.User, string userGroup = "", string lastLoginAttempt = null)
         {
             UserName = userName;
             FullName = fullName;
@@ -71,7 +71,7 @@ namespace WindowsAuthenticationLibrary
             Password = "";
             IsEnabled = isEnabled;
             IsLocked = isLocked;
-            // Level falls back to UserLevel.View when the caller gives none.
+            // Level falls back to UserLevel.User when the caller gives none.
             Level = level;
             // Group is the empty string rather than null when no group is passed, though a caller
             // can still pass null explicitly.

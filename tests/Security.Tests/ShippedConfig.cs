@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 
 namespace Security.Tests
 {
@@ -20,6 +22,16 @@ namespace Security.Tests
         }
 
         public string this[string fileName] => Path.Combine(Folder, fileName);
+
+        /// <summary>
+        /// Sets one appSettings value of the copied MantaSecurity.config.xml.
+        /// </summary>
+        public void SetSetting(string key, string value)
+        {
+            var document = XDocument.Load(this["MantaSecurity.config.xml"]);
+            document.Descendants("add").Single(a => (string)a.Attribute("key") == key).SetAttributeValue("value", value);
+            document.Save(this["MantaSecurity.config.xml"]);
+        }
 
         public void Dispose()
         {

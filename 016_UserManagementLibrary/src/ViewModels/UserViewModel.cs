@@ -278,7 +278,7 @@ namespace UserManagementLibrary.ViewModels
             _validationContext = new ValidationContext(this, null, null);
             // System administrator is offered only when the editor is one. The copying constructor
             // may add it for display.
-            _availableLevels = new ObservableCollection<UserLevel>() {UserLevel.User, UserLevel.Operator};
+            _availableLevels = new ObservableCollection<UserLevel>() {UserLevel.User, UserLevel.UserAdministrator};
             if (isEditorSystemAdministrator)
             {
                 _availableLevels.Add(UserLevel.SystemAdministrator);

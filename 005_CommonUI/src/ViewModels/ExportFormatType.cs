@@ -1,0 +1,8 @@
+namespace Common.UI.ViewModels
+{
+    public enum ExportFormatType
+    {
+        Xml,
+        Csv
+    }
+}
