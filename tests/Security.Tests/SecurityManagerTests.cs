@@ -18,14 +18,20 @@ namespace Security.Tests
         /// <summary>
         /// Stands in for the WPF console: runs the test's action as the user would, then closes.
         /// </summary>
-        private class ScriptedConsole : IUserManagementConsole
+        internal class ScriptedConsole : IUserManagementConsole
         {
             public Action<ManagementConsoleConfiguration> Script = c => { };
+            public IAuthorisation Authorisation;
+            public Func<IEnumerable<IUserSettings>, string> UsersValidator;
+            public Func<IEnumerable<AuthorisationGroup>, string> GroupsValidator;
             public event Action<IUserSessionConsole> Closed;
 
             public void Display(ManagementConsoleConfiguration configuration, IAuthorisation authorisation, ILogInLog logInLog, IAuditTrail auditTrail,
                                 Func<IEnumerable<IUserSettings>, string> usersValidator, Func<IEnumerable<AuthorisationGroup>, string> groupsValidator, string loggedInLastSummary)
             {
+                Authorisation = authorisation;
+                UsersValidator = usersValidator;
+                GroupsValidator = groupsValidator;
                 DisplayChangePassword(configuration, false);
             }
 
@@ -42,7 +48,7 @@ namespace Security.Tests
             }
         }
 
-        private static SecurityManager AutoLogin(ShippedConfig config, string password, int sessionDuration = 30)
+        internal static SecurityManager AutoLogin(ShippedConfig config, string password, int sessionDuration = 30)
         {
             config.SetSetting("AuthenticationClass", "XmlAuthenticationLibrary.AutoSimpleXmlAuthentication");
             config.SetSetting("AutoLoginUserName", "admin");
@@ -53,7 +59,7 @@ namespace Security.Tests
             return manager;
         }
 
-        private static List<XElement> Export(ShippedConfig config, bool loginLog)
+        internal static List<XElement> Export(ShippedConfig config, bool loginLog)
         {
             if (loginLog)
             {

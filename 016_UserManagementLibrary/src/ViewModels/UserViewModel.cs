@@ -344,7 +344,6 @@ namespace UserManagementLibrary.ViewModels
                 LastPasswordChange = userSettings.LastPasswordChange;
             }
             LastLoginAttempt = userSettings.LastLoginAttempt;
-            LastLoginAttemptSuccessful = userSettings.LastLoginAttemptSuccessful;
         }
 
         private int GetSelectedGroupIdOrDefault(IUserSettings userSettings)

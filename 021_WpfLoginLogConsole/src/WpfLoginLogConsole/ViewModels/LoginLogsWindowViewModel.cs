@@ -76,7 +76,7 @@ namespace WpfLoginLogConsole.ViewModels
                 string result;
                 switch (type)
                 {
-                    case ExportFormatType.CSV:
+                    case ExportFormatType.Csv:
                         result = ExportLogAsCsv(completeLog, filePath);
                         break;
                     // Every format other than CSV is written as XML.
