@@ -320,18 +320,18 @@ namespace AuthenticationWebService
 
 		private AuthenticationExceptionDetails GetExceptionDetails(Exception exc)
 		{
-			var exceptionDetails = new AuthenticationExceptionDetails {Type = ExceptionType.Other, Message = exc.Message};
+			var exceptionDetails = new AuthenticationExceptionDetails {Type = ExceptionType.Unexpected, Message = exc.Message};
 			if (exc is ObjectNotInitialisedException)
 			{
 				exceptionDetails.Type = ExceptionType.NotInitialised;
 			}
 			if (exc is UserAlreadyLoggedInException)
 			{
-				exceptionDetails.Type = ExceptionType.LoggedIn;
+				exceptionDetails.Type = ExceptionType.UserAlreadyLoggedIn;
 			}
 			if (exc is UserNotLoggedInException)
 			{
-				exceptionDetails.Type = ExceptionType.LoggedOut;
+				exceptionDetails.Type = ExceptionType.UserNotLoggedIn;
 			}
 			return exceptionDetails;
 		}

@@ -72,7 +72,7 @@ namespace WindowsServiceLoginLogLibrary
             // other type becomes a plain Exception carrying just the message.
             switch (faultException.Detail.Type)
             {
-                case LogExceptionType.InconsistentLogConfigurationException:
+                case LogExceptionType.InconsistentConfiguration:
                     return new InconsistentLogConfigurationException(faultException.Detail.Message, faultException.Detail.FilePath, null);
             }
 

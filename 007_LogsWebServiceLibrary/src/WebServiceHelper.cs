@@ -18,11 +18,11 @@ namespace LogsWebServiceLibrary
             }
             catch (InconsistentLogConfigurationException ex)
             {
-                throw new FaultException<LogExceptionDetails>(new LogExceptionDetails() { Type = LogExceptionType.InconsistentConfigurationException, FilePath = ex.FilePath, Message = ex.Message });
+                throw new FaultException<LogExceptionDetails>(new LogExceptionDetails() { Type = LogExceptionType.InconsistentConfiguration, FilePath = ex.FilePath, Message = ex.Message });
             }
             catch (Exception ex)
             {
-                throw new FaultException<LogExceptionDetails>(new LogExceptionDetails() { Type = LogExceptionType.Other, Message = ex.Message });
+                throw new FaultException<LogExceptionDetails>(new LogExceptionDetails() { Type = LogExceptionType.Undefined, Message = ex.Message });
             }
         }
 

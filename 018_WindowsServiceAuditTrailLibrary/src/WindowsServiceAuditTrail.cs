@@ -63,7 +63,7 @@ namespace WindowsServiceAuditTrailLibrary {
             // Only Inconsistency gets its own exception type with the file path; other types
             // become a plain Exception carrying just the message.
             switch (faultException.Detail.Type) {
-                case LogExceptionType.Inconsistency:
+                case LogExceptionType.InconsistentConfiguration:
                     return new InconsistentLogConfigurationException(
                         faultException.Detail.Message, faultException.Detail.FilePath, null);
             }

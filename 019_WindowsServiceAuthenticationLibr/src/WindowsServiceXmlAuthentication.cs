@@ -87,11 +87,11 @@ namespace WindowsServiceAuthenticationLibrary {
             // the service's message.
             switch (faultException.Detail.Type)
 	        {
-                case ExceptionType.ObjectNotInitialisedException:
+                case ExceptionType.NotInitialised:
                     return new ObjectNotInitialisedException();
-                case ExceptionType.UserAlreadyLoggedInException:
+                case ExceptionType.UserAlreadyLoggedIn:
                     return new UserAlreadyLoggedInException();
-                case ExceptionType.UserNotLoggedInException:
+                case ExceptionType.UserNotLoggedIn:
                     return new UserNotLoggedInException();
                 default:
                     return new Exception(faultException.Detail.Message);
