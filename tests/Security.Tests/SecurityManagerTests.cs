@@ -7,6 +7,7 @@ using System.Threading;
 using System.Xml.Linq;
 using AuditLogsManagementLibrary;
 using LoginLogsManagementLibrary;
+using MyAssays.PlugIns;
 using MyAssays.PlugIns.Interfaces.Security;
 using SecurityManagementLibrary;
 using Xunit;
@@ -219,6 +220,26 @@ namespace Security.Tests
             }
         }
 
+        /// <summary>
+        /// The assembly and class names that the configuration tool writes for its four modes.
+        /// </summary>
+        [Fact]
+        public void ConfiguredAuthenticationClassesLoadByName()
+        {
+            Assert.IsType<XmlAuthenticationLibrary.SimpleXmlAuthentication>(
+                PlugInFactory.CreatePlugIn<IAuthentication>("XmlAuthenticationLibrary", "XmlAuthenticationLibrary.SimpleXmlAuthentication"));
+            Assert.IsType<XmlAuthenticationLibrary.AutoSimpleXmlAuthentication>(
+                PlugInFactory.CreatePlugIn<IAuthentication>("XmlAuthenticationLibrary", "XmlAuthenticationLibrary.AutoSimpleXmlAuthentication"));
+            Assert.IsType<WindowsAuthenticationLibrary.WindowsAuthentication>(
+                PlugInFactory.CreatePlugIn<IAuthentication>("WindowsAuthenticationLibrary", "WindowsAuthenticationLibrary.WindowsAuthentication"));
+            // Found and checked as an IAuthentication; its constructor then fails in the dual HTTP
+            // binding, which Mono leaves unimplemented.
+            var ex = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
+                PlugInFactory.CreatePlugIn<IAuthentication>("WindowsServiceAuthenticationLibrary", "WindowsServiceAuthenticationLibrary.WindowsServiceXmlAuthentication"));
+            Assert.Contains("WindowsServiceXmlAuthentication..ctor", ex.InnerException.StackTrace);
+            Assert.Throws<InvalidCastException>(() => PlugInFactory.CreatePlugIn<IAuthentication>("XmlAuthenticationLibrary", "XmlAuthenticationLibrary.UserLevelMap"));
+        }
+
         [Fact]
         public void WindowsAuthenticationLogsInAsTheCurrentAccount()
         {
@@ -226,13 +247,27 @@ namespace Security.Tests
             {
                 config.SetSetting("AuthenticationAssembly", "WindowsAuthenticationLibrary");
                 config.SetSetting("AuthenticationClass", "WindowsAuthenticationLibrary.WindowsAuthentication");
+                var name = WindowsIdentity.GetCurrent().Name;
+                name = name.Substring(name.IndexOf('\\') + 1);
                 using (var manager = SecurityManagerFactory.Create("MantaSecurity.config.xml", config.Folder))
                 {
                     manager.DefaultConsole = new ScriptedConsole();
-                    var name = WindowsIdentity.GetCurrent().Name;
                     Assert.True(manager.LogIn(null));
-                    Assert.Equal(name.Substring(name.IndexOf('\\') + 1), manager.LoggedInUser);
+                    Assert.Equal(name, manager.LoggedInUser);
+                    Assert.Equal(name + " (" + name + ") - UserAdministrator (Not assigned to a group)", manager.LoggedInUserDetails);
                     Assert.False(manager.PasswordManagement);
+                }
+
+                // The user entry that the configuration tool's "Set Windows logon" appends.
+                var users = XDocument.Load(config["Users.xml"]);
+                users.Root.Add(new XElement("User", new XAttribute("UserName", name), new XAttribute("FullName", name), new XAttribute("Enabled", "true"),
+                                            new XAttribute("Locked", "false"), new XAttribute("Level", "SystemAdministrator"), new XElement("PasswordHistory")));
+                users.Save(config["Users.xml"]);
+                using (var manager = SecurityManagerFactory.Create("MantaSecurity.config.xml", config.Folder))
+                {
+                    manager.DefaultConsole = new ScriptedConsole();
+                    Assert.True(manager.LogIn(null));
+                    Assert.Equal(name + " (" + name + ") - SystemAdministrator (Not assigned to a group)", manager.LoggedInUserDetails);
                 }
             }
         }
