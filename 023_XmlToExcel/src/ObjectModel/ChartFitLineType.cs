@@ -6,8 +6,9 @@ namespace XmlToExcel.ObjectModel
     public enum ChartFitLineType
     {
         /// <summary>
-        /// AutoSmooth is 0, so it is the default fit line type.
+        /// None is 0: a chart without a FitLine element keeps it.
         /// </summary>
+        None,
         AutoSmooth,
         Calculated,
         Defined,

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Aspose.Cells.Drawing;
 
 namespace XmlToExcel.ObjectModel
 {
