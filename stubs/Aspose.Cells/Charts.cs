@@ -111,6 +111,7 @@ namespace Aspose.Cells.Charts
             }
             chart.Plot(data, xAxis, yAxis);
             chart.SetPlotOnlyVisibleCells(PlotVisibleCells);
+            chart.SetCTDispBlanksAs(new CT_DispBlanksAs { val = ST_DispBlanksAs.gap });
 
             var plotArea = chart.GetCTChart().plotArea;
             var scatter = plotArea.scatterChart[0];

@@ -542,15 +542,15 @@ namespace QCNet
 			switch (selectedExtension.ToLower())
 			{
 				case "pdf":
-					return FileSaveFormat.AdobePDF;
+					return FileSaveFormat.Pdf;
 				case "xls":
-					return FileSaveFormat.Excel;
+					return FileSaveFormat.Excel97To2003;
 				case "xlsx":
-					return FileSaveFormat.XlsxFormat;
+					return FileSaveFormat.Xlsx;
 				case "tiff":
-					return FileSaveFormat.Tiff;
+					return FileSaveFormat.TIFF;
 				case "html":
-					return FileSaveFormat.HtmlStandard;
+					return FileSaveFormat.Html;
 			}
 			throw new NotImplementedException();
 		}

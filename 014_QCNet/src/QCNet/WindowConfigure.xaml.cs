@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using AssayPlugIns.Utility;
 using AssayPlugIns.Utility.LinqExtensions;
-using Microsoft.Hips.Win32;
 
 namespace QCNet
 {

@@ -133,7 +133,7 @@ namespace QCNet.Utility
             {
                 // OutputVariableDetails is indexed from 0 here, while the fit coefficients and
                 // goodness measures further down are indexed from 1.
-                ITransformOutputVariableDetail outputVariables = transform.OutputVariableDetails[j];
+                ITransformOutputVariableDetail outputVariables = (ITransformOutputVariableDetail)((Array)transform.OutputVariableDetails).GetValue(j);
                 MessageBox.Show(outputVariables.Description + " " + outputVariables.ShortName);
                 // The tuple order here is (description, short name), the reverse of the
                 // (expression, description) order used by every other helper in this class.
@@ -237,7 +237,7 @@ namespace QCNet.Utility
             // inclusive.
             for (int i = 1, count = mcFit.NumMeasuresOfGoodnessOfFit; i <= count; i++)
             {
-                yield return mcFit.GoodnessOfFitDesc[i];
+                yield return mcFit.get_GoodnessOfFitDesc(i);
             }
         }
 

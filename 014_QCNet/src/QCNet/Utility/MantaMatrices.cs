@@ -32,7 +32,7 @@ namespace QCNet.Utility
                 // repeat it.
                 if (t.NumOutputs > 0)
                 {
-                    foreach (var outName in t.OutputMatrixNames)
+                    foreach (string outName in (System.Array)t.OutputMatrixNames)
                     {
                         yield return outName;
                     }

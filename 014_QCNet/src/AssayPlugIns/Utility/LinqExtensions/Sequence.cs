@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace AssayPlugIns.Utility.LinqExtensions
@@ -29,6 +30,33 @@ namespace AssayPlugIns.Utility.LinqExtensions
 			}
 			// An empty sequence counts as contiguous.
 			return true;
+		}
+
+		/// <summary>
+		/// The 0-based index of the first element that matches, or -1 if none does.
+		/// </summary>
+		public static int IndexWhere<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+		{
+			var index = 0;
+			foreach (var item in source)
+			{
+				if (predicate(item)) return index;
+				index++;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// The 0-based indexes of every element that matches, in ascending order.
+		/// </summary>
+		public static IEnumerable<int> IndexesWhere<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+		{
+			var index = 0;
+			foreach (var item in source)
+			{
+				if (predicate(item)) yield return index;
+				index++;
+			}
 		}
 	}
 }
