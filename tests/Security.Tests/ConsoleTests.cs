@@ -33,6 +33,9 @@ namespace Security.Tests
                     users.CreateUser(new UserSettings { UserName = "bob", FullName = "Bob", Password = "bobpass", IsEnabled = true, Group = "Users", Level = UserLevel.User });
                     users.UpdateUser(new UserSettings(users.GetUserSettings("admin")) { FullName = "Chief" });
                     users.SetUserEnabledState("bob", false);
+                    users.SetUserPassword("bob", "bobpass2");
+                    users.SetUserPassword("bob", "bobpass3");
+                    Assert.Equal(new[] { "bobpass2", "bobpass" }, users.GetUserSettings("bob").PasswordHistory);
                     staged = File.ReadAllText(config["Users.xml"]);
                     Assert.Null(users.ValidateCollection());
                     users.CommitChanges();
@@ -44,8 +47,9 @@ namespace Security.Tests
                 var stored = XDocument.Load(config["Users.xml"]).Root.Elements("User").ToDictionary(u => (string)u.Attribute("UserName"));
                 Assert.Equal("Chief", (string)stored["admin"].Attribute("FullName"));
                 Assert.Equal("false", (string)stored["bob"].Attribute("Enabled"));
-                Assert.Equal("bobpass", (string)stored["bob"].Attribute("Password"));
-                Assert.Equal(new[] { "CreateUser", "UpdateUser", "SetUserEnabledState" },
+                Assert.Equal("bobpass3", (string)stored["bob"].Attribute("Password"));
+                Assert.Equal(new[] { "bobpass2", "bobpass" }, stored["bob"].Element("PasswordHistory").Elements("Record").Select(r => (string)r.Attribute("Password")));
+                Assert.Equal(new[] { "CreateUser", "UpdateUser", "SetUserEnabledState", "SetUserPassword", "SetUserPassword" },
                              SecurityManagerTests.Export(config, false).Select(e => (string)e.Attribute("Type")));
             }
         }

@@ -84,7 +84,7 @@ namespace UserManagementLibrary.Transactions
     public void SetUserPassword(string userName, string password)
     {
       var user = GetUser(userName);
-      user.PasswordHistory = user.PasswordHistory.Concat(new[] { user.Password }).ToList();
+      user.PasswordHistory = new[] { user.Password }.Concat(user.PasswordHistory).ToList();
       user.Password = password;
       user.LastPasswordChange = DateTime.UtcNow;
       _actions.Add(UserAction.GetSetPasswordAction(userName, password));

@@ -35,12 +35,18 @@ namespace UserManagementLibrary.ViewModels
 				// The timeout is reset before the equality check, so re-selecting the same row
 				// still counts as activity.
 				_resetTimeOutAction();
-				if (_selectedGroupIndex == value)
-					return;
-				_selectedGroupIndex = value;
-				RaisePropertyChanged("SelectedGroupIndex");
-				// SelectedGroup is derived from the index, so it has to be raised along with it.
-				RaisePropertyChanged("SelectedGroup");
+				if (_selectedGroupIndex != value)
+				{
+					_selectedGroupIndex = value;
+					RaisePropertyChanged("SelectedGroupIndex");
+					// SelectedGroup is derived from the index, so it has to be raised along with it.
+					RaisePropertyChanged("SelectedGroup");
+				}
+				// Adding to an empty list keeps the index but selects a group, so the commands
+				// that need one are requeried on every set.
+				AddDuplicateCommand.RaiseCanExecuteChanged();
+				EditCommand.RaiseCanExecuteChanged();
+				RemoveCommand.RaiseCanExecuteChanged();
 			}
 		}
 

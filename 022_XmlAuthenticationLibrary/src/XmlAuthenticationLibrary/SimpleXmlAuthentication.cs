@@ -227,14 +227,14 @@ namespace XmlAuthenticationLibrary
 		}
 
 		/// <summary>
-		/// The old password goes into the history, which is not trimmed here.
+		/// The old password goes first into the history, which is not trimmed here.
 		/// </summary>
 		public void SetUserPassword(string userName, string password)
 		{
 			ChangeUsers(() =>
 			{
 				var user = GetUser(userName);
-				user.PasswordHistory = user.PasswordHistory.Concat(new[] { new UsersUserRecord { Password = user.Password } }).ToArray();
+				user.PasswordHistory = new[] { new UsersUserRecord { Password = user.Password } }.Concat(user.PasswordHistory).ToArray();
 				user.Password = Encrypt(password);
 				user.LastPasswordChange = DateTime.UtcNow;
 			});
