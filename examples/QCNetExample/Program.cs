@@ -9,6 +9,9 @@ namespace QCNetExample
 {
     internal static class Program
     {
+        /// <summary>
+        /// Arguments: the report format (default xlsx) and the chart type (default Levey-Jennings).
+        /// </summary>
         private static int Main(string[] args)
         {
             var protocol = new AssayProtocol
@@ -16,18 +19,27 @@ namespace QCNetExample
                 Name = "Example assay",
                 UseQC = true,
                 ResultsDirSpec = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Results"),
-                QCConfig = "<QCConfig><Chart><Type>Levey-Jennings</Type><Format>" + (args.Length > 0 ? args[0] : "xlsx") +
+                QCConfig = "<QCConfig><Chart><Type>" + (args.Length > 1 ? args[1] : "Levey-Jennings") + "</Type><Format>" + (args.Length > 0 ? args[0] : "xlsx") +
                            "</Format><SD>2</SD><Matrix>1</Matrix><Expression>Control1</Expression></Chart></QCConfig>"
             };
             var qualityControl = new QualityControl { OutputFilePath = Path.GetFullPath("QCReport") };
 
             var report = qualityControl.CreateReportFromAssayProtocol(protocol);
-            Console.WriteLine("Report: {0} ({1} observations) {2}", report, qualityControl.NumObservationsProcessed, qualityControl.ErrorMessage);
+            if (report != "")
+            {
+                Console.WriteLine("Report: {0} ({1} observations)", report, qualityControl.NumObservationsProcessed);
 
-            var results = new AssayResults();
-            report = qualityControl.CreateReportAndStoreObservations(protocol, results);
-            Console.WriteLine("Report: {0}; stored observations: {1}", report, string.Join(", ", results.QCObservations[0]));
-            return report == "" ? 1 : 0;
+                var results = new AssayResults();
+                report = qualityControl.CreateReportAndStoreObservations(protocol, results);
+                if (report != "")
+                    Console.WriteLine("Report: {0}; stored observations: {1}", report, string.Join(", ", results.QCObservations[0]));
+            }
+            if (report == "")
+            {
+                Console.WriteLine(qualityControl.ErrorMessage);
+                return 1;
+            }
+            return 0;
         }
     }
 }

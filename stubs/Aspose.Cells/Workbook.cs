@@ -7,7 +7,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 
@@ -64,6 +66,7 @@ namespace Aspose.Cells
                 using (var stream = File.Create(fileName))
                 {
                     Book.Write(stream, true);
+                    WriteZeroAxisLimits(stream);
                 }
                 return;
             }
@@ -106,6 +109,27 @@ namespace Aspose.Cells
             finally
             {
                 Directory.Delete(work, true);
+            }
+        }
+
+        /// <summary>
+        /// NPOI leaves out a double attribute of 0, but the chart schema needs an axis minimum's
+        /// or maximum's val, so the charts' empty ones get val="0".
+        /// </summary>
+        private static void WriteZeroAxisLimits(Stream xlsx)
+        {
+            using (var package = new ZipArchive(xlsx, ZipArchiveMode.Update))
+            {
+                foreach (var entry in package.Entries.Where(e => e.FullName.StartsWith("xl/charts/")))
+                {
+                    using (var part = entry.Open())
+                    {
+                        var xml = new StreamReader(part).ReadToEnd();
+                        var bytes = Encoding.UTF8.GetBytes(xml.Replace("<c:min/>", "<c:min val=\"0\"/>").Replace("<c:max/>", "<c:max val=\"0\"/>"));
+                        part.SetLength(0);
+                        part.Write(bytes, 0, bytes.Length);
+                    }
+                }
             }
         }
 

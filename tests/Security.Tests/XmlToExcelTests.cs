@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using NPOI.OpenXmlFormats.Dml.Chart;
 using NPOI.XSSF.UserModel;
@@ -18,7 +19,7 @@ namespace Security.Tests
     <Row BackColour=""Yellow""><Col>2</Col><Col>n/a</Col></Row>
   </GroupTable>
   <Chart Id=""Chart"" Type=""ScatterXY"" Title=""Levey-Jennings"" LegendPosition=""Bottom"" exr:Width=""8"" exr:SheetName=""Charts"">
-    <Axis Id=""X"" Type=""Lin"" Title=""Observation"" Min=""1"" Max=""3"" />
+    <Axis Id=""X"" Type=""Lin"" Title=""Observation"" Min=""0"" Max=""3"" />
     <Axis Id=""Y"" Type=""Log"" Title=""Result"" Min=""1"" Max=""100"" />
     <FitLine Type=""Defined"" />
     <Data>
@@ -74,10 +75,15 @@ namespace Security.Tests
                     Assert.True(chartSheet.IsColumnHidden(9));
 
                     var axes = chart.plotArea.valAx;
-                    Assert.Equal(new[] { 1.0, 3.0 }, new[] { axes[0].scaling.min.val, axes[0].scaling.max.val });
+                    Assert.Equal(3.0, axes[0].scaling.max.val);
                     Assert.Null(axes[0].scaling.logBase);
                     Assert.Equal(10.0, axes[1].scaling.logBase.val);
                     Assert.Equal("Result", axes[1].title.tx.rich.p[0].r[0].t);
+                }
+                using (var package = ZipFile.OpenRead(folder["report.xlsx"]))
+                using (var chart = new StreamReader(package.GetEntry("xl/charts/chart1.xml").Open()))
+                {
+                    Assert.Contains("<c:min val=\"0\"/>", chart.ReadToEnd());
                 }
             }
         }

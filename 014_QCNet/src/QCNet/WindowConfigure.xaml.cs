@@ -37,6 +37,10 @@ namespace QCNet
 		/// </summary>
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
+			// The caller sets Config, MatrixNames and ExpressionHelpers after the constructor set
+			// the DataContext, so the bindings read them again here.
+			DataContext = null;
+			DataContext = this;
 			TextBlockStatus.Text = "";
 			if (UseQC)
 				CheckBoxUseQC.IsChecked = true;
