@@ -1,6 +1,6 @@
 // Stand-in for Aspose.Cells, a paid library: only the members XmlToExcel calls. NPOI writes the
 // workbook as .xlsx; other formats are converted from that .xlsx by LibreOffice (headless), and
-// TIFF from its PDF by pdftoppm.
+// TIFF, one frame per page, from its PDF by pdftoppm and tiffcp.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,7 +51,8 @@ namespace Aspose.Cells
         public WorksheetCollection Worksheets { get; private set; }
 
         /// <summary>
-        /// The format follows the file's extension: .xlsx, .xls, .pdf, .htm/.html or .tif/.tiff.
+        /// The format follows the file's extension: .xlsx, .pdf, .htm/.html, .tif/.tiff, or one that
+        /// LibreOffice converts to by its extension alone (.xls, .csv, .ods, .xlsm, .xltx, .xltm).
         /// </summary>
         public void Save(string fileName)
         {
@@ -79,17 +80,13 @@ namespace Aspose.Cells
                 Save(xlsx);
                 switch (extension)
                 {
-                    case ".xls":
-                        File.Copy(ConvertWithLibreOffice(xlsx, "xls"), fileName, true);
-                        break;
-                    case ".pdf":
-                        File.Copy(ConvertWithLibreOffice(xlsx, "pdf"), fileName, true);
-                        break;
                     case ".tif":
                     case ".tiff":
+                        // pdftoppm writes page-1.tif, page-2.tif, ... zero-padded, so they sort by name.
                         var prefix = Path.Combine(work, "page");
-                        Run("pdftoppm", String.Format("-tiff -singlefile -r 150 \"{0}\" \"{1}\"", ConvertWithLibreOffice(xlsx, "pdf"), prefix));
-                        File.Copy(prefix + ".tif", fileName, true);
+                        Run("pdftoppm", String.Format("-tiff -r 150 \"{0}\" \"{1}\"", ConvertWithLibreOffice(xlsx, "pdf"), prefix));
+                        var pages = Directory.GetFiles(work, "page-*.tif").OrderBy(f => f, StringComparer.Ordinal);
+                        Run("tiffcp", String.Join(" ", pages.Select(f => "\"" + f + "\"")) + " \"" + Path.GetFullPath(fileName) + "\"");
                         break;
                     case ".htm":
                     case ".html":
@@ -102,8 +99,11 @@ namespace Aspose.Cells
                         }
                         File.Copy(html, fileName, true);
                         break;
-                    default:
+                    case ".xml":
                         throw new NotSupportedException("Saving as " + extension + " is not supported");
+                    default:
+                        File.Copy(ConvertWithLibreOffice(xlsx, extension.TrimStart('.')), fileName, true);
+                        break;
                 }
             }
             finally
