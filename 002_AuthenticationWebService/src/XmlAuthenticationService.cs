@@ -220,6 +220,10 @@ namespace AuthenticationWebService
 		{
 			try
 			{
+				// Only the editor may close an open session; closing one that is already closed,
+				// e.g. by a logout, does nothing.
+				if (_singleEditorAccess.IsSessionOpened)
+					_singleEditorAccess.ValidateClient(clientId);
 				_singleEditorAccess.CloseSession();
 			}
 			catch (Exception exc)

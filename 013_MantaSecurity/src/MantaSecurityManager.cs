@@ -38,8 +38,8 @@ namespace MantaSecurity
                 throw new InvalidOperationException();
             }
 
-            // Any failure below is shown in a message box and not rethrown, so the object is still
-            // created.
+            // Any failure below is shown in a message box and then rethrown, so no object is left
+            // without a security manager.
             try
             {
                 // This returns null when the ProgID is not registered, which selects the
@@ -65,12 +65,13 @@ namespace MantaSecurity
                     configFile = Path.Combine(securityDirectory, _mantaSecurityConfigXmlFileName);
 
                     /// Find out the localized window title. 
-                    dynamic mantaPreferencesType = Activator.CreateInstance(Type.GetTypeFromProgID("MAdmin.MantaPreferences"));
+                    Type mantaPreferencesType = Type.GetTypeFromProgID("MAdmin.MantaPreferences");
                     if (mantaPreferencesType != null)
                     {
                         // For example, a ProductName of "X" gives "Log In to X". The cast turns
                         // the dynamic result back into a string.
-                        windowTitle = (string)(windowTitle + (" to " + mantaPreferencesType.ProductName));
+                        dynamic mantaPreferences = Activator.CreateInstance(mantaPreferencesType);
+                        windowTitle = (string)(windowTitle + (" to " + mantaPreferences.ProductName));
                     }
                 }
                 else
@@ -96,11 +97,12 @@ namespace MantaSecurity
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "MantaSecurity Error", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                /// Try to de-initialize, this is a bit of a dirty hack, but it might prevent the constructor in form Manta from failing.
+                /// De-initialize what was set up before the failure.
                 if (_securityManager != null)
                 {
                     _securityManager.Dispose();
                 }
+                throw;
             }
         }
 

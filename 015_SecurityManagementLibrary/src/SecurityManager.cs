@@ -299,7 +299,7 @@ namespace SecurityManagementLibrary
                 // to be stored in UTC.
                 if (passwordAging > 0 && DateTime.UtcNow.Subtract(userSettings.LastPasswordChange).TotalDays > passwordAging)
                 {
-                    if (!DisplayChangePassword(userManagementConsole, true))
+                    if (!DisplayChangePassword(null, userManagementConsole, true))
                     {
                         return false;
                     }
@@ -578,9 +578,12 @@ namespace SecurityManagementLibrary
             _bindedConsoles.Remove(console);
         }
 
+        /// <summary>
+        /// Enumerates a copy, because a console that closes at once unbinds itself from the list.
+        /// </summary>
         private void CloseBindedConsoles()
         {
-            foreach (var bindedConsole in _bindedConsoles)
+            foreach (var bindedConsole in _bindedConsoles.ToList())
             {
                 bindedConsole.Close();
             }

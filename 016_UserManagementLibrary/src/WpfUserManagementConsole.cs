@@ -46,10 +46,8 @@ namespace UserManagementLibrary
                 // under it.
                 window.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(currentWindow.Close));
             }
-            // Cleared here because the queued closes run later; OnWindowClosed then removes
-            // windows that are no longer listed, and Closed is raised only if the list is empty at
-            // that point.
-            _openedWindows.Clear();
+            // Not cleared here: each queued close runs OnWindowClosed, which removes its window,
+            // so Closed is raised once, after the last one.
         }
 
          private readonly List<Window> _openedWindows = new List<Window>();

@@ -93,6 +93,53 @@ namespace Security.Tests
             }
         }
 
+        /// <summary>
+        /// The minimum and maximum of the report chart's Y axis.
+        /// </summary>
+        private static double[] YAxis(string reportPath)
+        {
+            using (var stream = File.OpenRead(reportPath))
+            {
+                var book = new XSSFWorkbook(stream);
+                var chart = Enumerable.Range(0, book.NumberOfSheets).Select(i => (XSSFDrawing)((XSSFSheet)book.GetSheetAt(i)).GetDrawingPatriarch())
+                    .Where(d => d != null).SelectMany(d => d.GetCharts()).Single().GetCTChart();
+                var scaling = chart.plotArea.valAx[1].scaling;
+                return new[] { scaling.min.val, scaling.max.val };
+            }
+        }
+
+        [Fact]
+        public void ChartAxesHoldNegativeResultsUnderACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var folder = new ShippedConfig())
+                {
+                    // Mean -11, SD 4.47: the lowest result, -30, is the lowest line, and the highest
+                    // limit line lies between -10 and 3.
+                    var values = Enumerable.Repeat(-10.0, 19).Concat(new[] { -30.0 }).ToArray();
+                    var report = new QualityControl { OutputFilePath = folder["qc.out"] }.CreateReportFromAssayProtocol(Protocol(folder, "Levey-Jennings", "xlsx", values));
+                    var axis = YAxis(report);
+                    Assert.InRange(axis[0], -31, -30.1);
+                    Assert.InRange(axis[1], -10, 3);
+                }
+                using (var folder = new ShippedConfig())
+                {
+                    var report = new QualityControl { OutputFilePath = folder["qc.out"] }.CreateReportFromAssayProtocol(Protocol(folder, "CUSUM", "xlsx", 10, 10, 10, 10, 10, 10, 20, 20));
+                    // C+ reaches 10.37 and the limits are +-9.26, padded by a tenth of the span.
+                    var axis = YAxis(report);
+                    Assert.Equal(-11.22, axis[0], 2);
+                    Assert.Equal(12.33, axis[1], 2);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void FailedEvaluationIsReportedAndNotIncluded()
         {

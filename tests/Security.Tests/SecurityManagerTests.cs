@@ -166,6 +166,30 @@ namespace Security.Tests
                 Assert.Equal("admin", raised.User);
                 Assert.Null(manager.LoggedInUser);
                 Assert.Equal("LogOut", (string)Export(config, true).Last().Attribute("Type"));
+
+                // A logout while the console is open closes it, which unbinds it at once.
+                raised = null;
+                manager.LogIn(null);
+                ((ScriptedConsole)manager.DefaultConsole).Script = c => manager.LogOut();
+                manager.DisplayUserManagementConsole(null);
+                Assert.Equal(LogOutType.UserRequest, raised.Type);
+                Assert.Null(manager.LoggedInUser);
+            }
+        }
+
+        [Fact]
+        public void ExpiredPasswordIsChangedInTheConsoleGivenToLogIn()
+        {
+            using (var config = new ShippedConfig())
+            {
+                config.SetSetting("PasswordAging", "30");
+                using (var manager = AutoLogin(config, "admin1"))
+                {
+                    var forced = false;
+                    var console = new ScriptedConsole { Script = c => forced = true };
+                    Assert.True(manager.LogIn(null, console));
+                    Assert.True(forced);
+                }
             }
         }
 

@@ -107,6 +107,8 @@ namespace Security.Tests
                 var editor = Guid.NewGuid();
                 Assert.True(service.TryGetEditingRights(editor));
                 Assert.False(service.TryGetEditingRights(Guid.NewGuid()));
+                fault = Assert.Throws<FaultException<AuthenticationExceptionDetails>>(() => service.CloseSession(Guid.NewGuid()));
+                Assert.Equal("You must start the editing session to perform this operation", fault.Detail.Message);
                 service.SetUserLoginSummary(editor, "admin", "edited");
                 Assert.Equal("edited", service.GetUserSettings("admin").LastLoginAttempt);
             }

@@ -32,9 +32,8 @@ namespace QCNet
         public static extern IntPtr SetWindowPos(IntPtr hWnd,
             int hWndInsertAfter, int x, int Y, int cx, int cy, int wFlags);
         /// <summary>
-        /// Only the first process with that name is handled. The window is found by its title, so
-        /// FindWindow returns the first top-level window with that title, which may belong to a
-        /// different process. If none is found, the handle is zero.
+        /// Only the first process with that name is handled, through its own main window handle;
+        /// a process without a main window gives a zero handle and nothing moves.
         /// </summary>
         public static void DoOnProcess(string processName)
         {
@@ -45,12 +44,12 @@ namespace QCNet
             {
                 var proc = processes[0];
                 // get the main window handle 
-                var mainWindowHandle = FindWindow(null,
-                    proc.MainWindowTitle.ToString());
+                var mainWindowHandle = proc.MainWindowHandle;
                 // move the window which belong to that process
                 // on top of all window on the desktop 
-                SetWindowPos(new IntPtr(mainWindowHandle), HWND_TOP, 0, 0,0, 0, SWP_NOMOVE + SWP_NOSIZE + SWP_SHOWWINDOW);
+                SetWindowPos(mainWindowHandle, HWND_TOP, 0, 0,0, 0, SWP_NOMOVE + SWP_NOSIZE + SWP_SHOWWINDOW);
             }
+            foreach (var process in processes) process.Dispose();
         }
 
         /// <summary>
@@ -65,11 +64,12 @@ namespace QCNet
             {
                 var proc = processes[0];
                 // get the main window handle 
-                var mainWindowHandle = FindWindow(null, proc.MainWindowTitle.ToString());
+                var mainWindowHandle = proc.MainWindowHandle;
                 // move the window which belong to that process
                 // on top of all window on the desktop 
-                SetWindowPos(new IntPtr(mainWindowHandle), HWND_TOP, 0, 0, 0, 0, SWP_NOMOVE + SWP_NOSIZE + SWP_SHOWWINDOW);
+                SetWindowPos(mainWindowHandle, HWND_TOP, 0, 0, 0, 0, SWP_NOMOVE + SWP_NOSIZE + SWP_SHOWWINDOW);
             }
+            foreach (var process in processes) process.Dispose();
         }
     }
 }

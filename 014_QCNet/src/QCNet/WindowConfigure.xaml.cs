@@ -243,8 +243,8 @@ namespace QCNet
 						// Starting the report file itself opens it with the associated
 						// application. When none exists, a Win32Exception is thrown, which the
 						// handler below reports as a viewer problem, not a failure to generate.
-						Process proc = new Process { StartInfo = new ProcessStartInfo(qcFile) };
-						proc.Start();
+						using (Process proc = new Process { StartInfo = new ProcessStartInfo(qcFile) })
+							proc.Start();
 						BringWindowToFront();
 						Activate();
 						Focus();

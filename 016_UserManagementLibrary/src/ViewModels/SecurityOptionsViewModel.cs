@@ -121,6 +121,7 @@ namespace UserManagementLibrary.ViewModels
 				if (_encryptPassword == value) return;
 				_encryptPassword = value;
 				RaisePropertyChanged("EncryptPassword");
+				RaisePropertyChanged("EncryptionKey");
 			}
 		}
 

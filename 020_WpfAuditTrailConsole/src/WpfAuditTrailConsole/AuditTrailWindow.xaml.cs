@@ -45,7 +45,7 @@ namespace WpfAuditTrailConsole
         {
             _resetTimeOutAction();
 
-            DialogResult = true;
+            DialogResult = false;
         }
         
         private void OnUserAction()

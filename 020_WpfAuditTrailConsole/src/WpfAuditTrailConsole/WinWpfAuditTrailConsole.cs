@@ -40,13 +40,15 @@ namespace WpfAuditTrailConsole
 
             // Marshalled to the window's dispatcher because Close may be called from another
             // thread; the handler is detached first so the Closed event is not raised for a close
-            // that was requested.
-            _dialog.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
+            // that was requested. The window is captured, as OnDialogClosed may clear the field
+            // before the callback runs.
+            var dialog = _dialog;
+            dialog.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                 new Action(delegate
                 {
-                    _dialog.Closed -= OnDialogClosed;
-                    _dialog.CloseDependencies();
-                    _dialog.Close();
+                    dialog.Closed -= OnDialogClosed;
+                    dialog.CloseDependencies();
+                    dialog.Close();
                 }));
         }
         

@@ -134,7 +134,7 @@ namespace QCNet.Utility
                 // OutputVariableDetails is indexed from 0 here, while the fit coefficients and
                 // goodness measures further down are indexed from 1.
                 ITransformOutputVariableDetail outputVariables = (ITransformOutputVariableDetail)((Array)transform.OutputVariableDetails).GetValue(j);
-                MessageBox.Show(outputVariables.Description + " " + outputVariables.ShortName);
+                System.Diagnostics.Debug.WriteLine(outputVariables.Description + " " + outputVariables.ShortName);
                 // The tuple order here is (description, short name), the reverse of the
                 // (expression, description) order used by every other helper in this class.
                 yield return new Tuple<string, string>(outputVariables.Description, outputVariables.ShortName);

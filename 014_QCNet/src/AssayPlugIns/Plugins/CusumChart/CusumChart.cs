@@ -59,8 +59,9 @@ namespace AssayPlugIns.Plugins.CusumChart
                         new XAttribute("Id", "Y"), 
                         new XAttribute("Type", "Lin"), 
                         new XAttribute("Title", title), 
-                        new XAttribute("Min", minY), 
-                        new XAttribute("Max", maxY)),
+                        // In the current culture, as the points are and as XmlToExcel reads them.
+                        new XAttribute("Min", minY.ToString()), 
+                        new XAttribute("Max", maxY.ToString())),
                     new XElement("FitLine", new XAttribute("Type", "Defined")),
                     new XElement("Data", CreateCusumSeries(cPlusCMinus, cusumRange)));
             return xElement;

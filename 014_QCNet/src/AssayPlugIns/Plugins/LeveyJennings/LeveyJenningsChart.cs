@@ -1,3 +1,4 @@
+using System;
 using System.Xml.Linq;
 using System.Linq;
 using AssayPlugIns.Utility.LinqExtensions;
@@ -57,11 +58,10 @@ namespace AssayPlugIns.Plugins.LeveyJennings
 			chartBoundaries.Add(upperRange);
 			chartBoundaries.Add(lowerRange);
 
-			// A 1% margin keeps the outermost point or line off the axis edge, e.g. 96 to 104
-			// becomes 95.04 to 105.04; with negative values the factors narrow the range instead
-			// of padding it.
-			var chartScaleMin = chartBoundaries.Min() * 0.99;
-			var chartScaleMax = chartBoundaries.Max() * 1.01;
+			// A margin of 1% of each extreme keeps the outermost point or line off the axis edge,
+			// e.g. 96 to 104 becomes 95.04 to 105.04, and -104 to -96 becomes -105.04 to -95.04.
+			var chartScaleMin = chartBoundaries.Min() - Math.Abs(chartBoundaries.Min()) * 0.01;
+			var chartScaleMax = chartBoundaries.Max() + Math.Abs(chartBoundaries.Max()) * 0.01;
 
 			// Results exactly on a limit are not flagged; only values strictly outside are.
 			// IndexesWhere is assumed to give each flagged result's position in the array.
@@ -93,8 +93,9 @@ namespace AssayPlugIns.Plugins.LeveyJennings
 					new XAttribute("Id", "Y"),
 					new XAttribute("Type", "Lin"),
 					new XAttribute("Title", yAxisLabel),
-					new XAttribute("Min", chartScaleMin),
-					new XAttribute("Max", chartScaleMax)),
+					// In the current culture, as the points are and as XmlToExcel reads them.
+					new XAttribute("Min", chartScaleMin.ToString()),
+					new XAttribute("Max", chartScaleMax.ToString())),
 				new XElement("FitLine", new XAttribute("Type", "Defined")),
 				new XElement("Data", CreateLeveyJenningsSeries(includedObservationResults, mean, sd, numSdsToShow)));
 		}
