@@ -56,10 +56,10 @@ namespace AuditLogsManagementLibrary
                 // Write xml entry
                 fs.Seek(0, SeekOrigin.End);
                 writer.WriteStartElement("Entry");
-                // Date and time are read separately from DateTime.Now, so an entry written at
-                // midnight can carry mismatched values.
-                writer.WriteAttributeString("Date", DateTime.Now.ToString("yyyy-MM-dd")); //Date
-                writer.WriteAttributeString("Time", DateTime.Now.ToString("T", CultureInfo.InvariantCulture)); //Time
+                // Date and time come from one clock reading, so they always agree.
+                var now = DateTime.Now;
+                writer.WriteAttributeString("Date", now.ToString("yyyy-MM-dd")); //Date
+                writer.WriteAttributeString("Time", now.ToString("T", CultureInfo.InvariantCulture)); //Time
                 writer.WriteAttributeString("UserName", userName.ToString()); //UserName
                 writer.WriteAttributeString("Type", type); //Type
                 writer.WriteAttributeString("Data1", xmlEntry); //Data1

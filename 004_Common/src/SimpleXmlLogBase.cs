@@ -139,9 +139,8 @@ namespace Common
         }
 
         /// <summary>
-        /// Runs the action up to three times, waiting 100, then 200, then 400 ms after each
-        /// failure. If every attempt fails the last exception is swallowed and the method returns
-        /// normally.
+        /// Runs the action up to three times, waiting 100, then 200 ms after the first two
+        /// failures. If every attempt fails the last exception is thrown to the caller.
         /// </summary>
         protected void PerformUnsafeOperationWithAttempts(Action unsafeOperation)
         {
@@ -157,6 +156,7 @@ namespace Common
                 }
                 catch (Exception)
                 {
+                    if (tryCount == 1) throw;
                     Thread.Sleep(delay);
                     delay *= 2;
                     tryCount--;
@@ -173,13 +173,15 @@ namespace Common
                 fileContent = logReader.ReadToEnd();
             }
 
+            // An empty file keeps an empty checksum, which ValidateLogFile accepts.
             if (string.IsNullOrEmpty(fileContent))
             {
                 logMasterLog.Checksum = "";
             }
-            // The hash is stored even for empty content, replacing the empty string set just
-            // above.
-            logMasterLog.Checksum = HashOps.CreateStringHash(fileContent);
+            else
+            {
+                logMasterLog.Checksum = HashOps.CreateStringHash(fileContent);
+            }
             SaveMasterLog();
         }
 

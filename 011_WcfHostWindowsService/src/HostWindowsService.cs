@@ -47,7 +47,11 @@ namespace WcfHostWindowsService
         {
             foreach (var serviceHost in _serviceHosts)
             {
-                serviceHost.Close();
+                // A faulted host cannot be closed, only aborted.
+                if (serviceHost.State == CommunicationState.Faulted)
+                    serviceHost.Abort();
+                else
+                    serviceHost.Close();
             }
             // Cleared because closed hosts cannot be reopened.
             _serviceHosts.Clear();

@@ -172,11 +172,13 @@ namespace LoginLogsManagementLibrary
             using (var logger = XmlWriter.Create(mainLogFs, zSettings))
             {
                 logger.WriteStartElement("Operation");
-                logger.WriteAttributeString("Date", DateTime.Now.ToString("yyyy-MM-dd"));
+                // Date and time come from one clock reading, so they always agree.
+                var now = DateTime.Now;
+                logger.WriteAttributeString("Date", now.ToString("yyyy-MM-dd"));
                 // The invariant "T" pattern gives a 24-hour time such as 14:05:09, so the value
                 // does not depend on the machine's culture.
                 logger.WriteAttributeString("Time",
-                                            DateTime.Now.ToString("T",
+                                            now.ToString("T",
                                                                   DateTimeFormatInfo.InvariantInfo));
                 logger.WriteAttributeString("Type", type);
                 logger.WriteAttributeString("UserName", userName);

@@ -284,28 +284,37 @@ namespace WindowsServiceAuthenticationLibrary {
         /// </summary>
         /// <param name="userName"></param>
         public void OnLoggedOut(string userName, LogOutType type) {
-            // Ignores logout notices while this instance is not logged in, so repeated notices
-            // raise the event only once.
-            if (!_isLoggedIn) return;
+            // Concurrent callbacks run one at a time, so the check below sees the state the
+            // previous one left.
+            lock (_logOutLock) {
+                // Ignores logout notices while this instance is not logged in, so repeated notices
+                // raise the event only once.
+                if (!_isLoggedIn) return;
             
-            // For example, a callback with "" or null reports the cached name of the last manual
-            // login.
-            string loggedOutName = string.IsNullOrEmpty(userName) ? _cachedUserName : userName;
-            // Handlers run before the state is cleared.
-            if (LoggedOut != null) LoggedOut(this, new LogOutEventArgs(loggedOutName, type));
-            _cachedUserName = null;
-            _isLoggedIn = false;
+                // For example, a callback with "" or null reports the cached name of the last manual
+                // login.
+                string loggedOutName = string.IsNullOrEmpty(userName) ? _cachedUserName : userName;
+                // Handlers run before the state is cleared.
+                if (LoggedOut != null) LoggedOut(this, new LogOutEventArgs(loggedOutName, type));
+                _cachedUserName = null;
+                _isLoggedIn = false;
+            }
         }
+        private readonly object _logOutLock = new object();
         #endregion
         #region IDisposable Members
         bool _isDisposed;
 
         public void Dispose() {
             if (!_isDisposed) {
-                // Unregistering is only attempted on an open channel. A closed or faulted channel
-                // would throw here, including when called from the finalizer.
-                if (_proxy.State == CommunicationState.Opened)
+                // Unregistering is only attempted on an open channel, which is then closed. A
+                // closed or faulted channel would throw here, including when called from the
+                // finalizer, so it is aborted instead.
+                if (_proxy.State == CommunicationState.Opened) {
                     _proxy.UnregisterClient();
+                    _proxy.Close();
+                } else
+                    _proxy.Abort();
 
                 // Set only after unregistering, so if UnregisterClient throws, the flag stays
                 // false.

@@ -4,6 +4,7 @@ using XmlToExcel.ElementProcessors;
 using XmlToExcel.ObjectModel;
 using Aspose.Cells;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace XmlToExcel
 {
@@ -130,9 +131,9 @@ namespace XmlToExcel
 
     private string FixHalfPt(string fileContents)
     {
-      // Every ".5pt" becomes "1pt", so for example "0.5pt" turns into "01pt" and "1.5pt" into
-      // "11pt".
-      return fileContents.Replace(".5pt", "1pt");
+      // A half point width, ".5pt" or "0.5pt", becomes "1pt"; wider ones such as "1.5pt" or
+      // "10.5pt" stay as they are.
+      return Regex.Replace(fileContents, @"(?<!\d)0?\.5pt", "1pt");
     }
 
     private string FixExtraCol(string fileContents)

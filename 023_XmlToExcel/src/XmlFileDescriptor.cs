@@ -112,9 +112,11 @@ namespace XmlToExcel
 
         private XmlSchema GetSchema(string schemaFileName, ValidationEventHandler validator)
         {
-            Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(schemaFileName);
-            XmlSchema result = XmlSchema.Read(stream, validator);
-            return result;
+            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(schemaFileName))
+            {
+                XmlSchema result = XmlSchema.Read(stream, validator);
+                return result;
+            }
         }
 
         private ElementInfo GetElementInfo(XmlNode xmlNode)

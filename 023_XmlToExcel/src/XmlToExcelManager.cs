@@ -150,7 +150,7 @@ namespace XmlToExcel
                     saveFormatString = "xml";
                     break;
                 case FileSaveFormat.TabDelimited:
-                    saveFormatString = "csv";
+                    saveFormatString = "txt";
                     break;
                 case FileSaveFormat.TIFF:
                     saveFormatString = "tiff";

@@ -107,7 +107,7 @@ namespace Aspose.Cells.Drawing
             _shape = shape;
         }
 
-        public Color BackColor
+        public Color ForeColor
         {
             set { _shape.SetLineStyleColor(value.R, value.G, value.B); }
         }

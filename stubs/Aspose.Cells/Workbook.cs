@@ -51,8 +51,9 @@ namespace Aspose.Cells
         public WorksheetCollection Worksheets { get; private set; }
 
         /// <summary>
-        /// The format follows the file's extension: .xlsx, .pdf, .htm/.html, .tif/.tiff, or one that
-        /// LibreOffice converts to by its extension alone (.xls, .csv, .ods, .xlsm, .xltx, .xltm).
+        /// The format follows the file's extension: .xlsx, .pdf, .htm/.html, .tif/.tiff, .txt (tab
+        /// delimited), or one that LibreOffice converts to by its extension alone (.xls, .csv, .ods,
+        /// .xlsm, .xltx, .xltm).
         /// </summary>
         public void Save(string fileName)
         {
@@ -99,6 +100,10 @@ namespace Aspose.Cells
                         }
                         File.Copy(html, fileName, true);
                         break;
+                    case ".txt":
+                        // Tab-delimited text: LibreOffice's text filter with a tab separator.
+                        File.Copy(ConvertWithLibreOffice(xlsx, "txt", ":Text - txt - csv (StarCalc):9,34,76"), fileName, true);
+                        break;
                     case ".xml":
                         throw new NotSupportedException("Saving as " + extension + " is not supported");
                     default:
@@ -141,11 +146,11 @@ namespace Aspose.Cells
             Save(fileName);
         }
 
-        private static string ConvertWithLibreOffice(string xlsx, string format)
+        private static string ConvertWithLibreOffice(string xlsx, string format, string filter = "")
         {
             var folder = Path.GetDirectoryName(xlsx);
             var profile = new Uri(Path.Combine(folder, "profile")).AbsoluteUri;
-            Run("soffice", String.Format("-env:UserInstallation={0} --headless --convert-to {1} --outdir \"{2}\" \"{3}\"", profile, format, folder, xlsx));
+            Run("soffice", String.Format("-env:UserInstallation={0} --headless --convert-to \"{1}{4}\" --outdir \"{2}\" \"{3}\"", profile, format, folder, xlsx, filter));
             var result = Path.ChangeExtension(xlsx, format);
             if (!File.Exists(result))
             {

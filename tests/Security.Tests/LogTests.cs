@@ -42,6 +42,8 @@ namespace Security.Tests
 
                 var ex = Assert.Throws<InconsistentLogConfigurationException>(() => trail.ExportLogAsXml(config["export.xml"]));
                 Assert.Equal(Path.GetFullPath(logFile), Path.GetFullPath(ex.FilePath));
+                ex = Assert.Throws<InconsistentLogConfigurationException>(() => trail.AddEntry("bob", "Change", "second"));
+                Assert.Equal(Path.GetFullPath(logFile), Path.GetFullPath(ex.FilePath));
             }
         }
 

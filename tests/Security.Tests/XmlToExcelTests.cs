@@ -89,6 +89,37 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ChartBesideATableKeepsItsFloatingSeriesTablesBesideIt()
+        {
+            using (var folder = new ShippedConfig())
+            {
+                XmlToExcelManager.Convert(WriteReport(folder, @"<Report xmlns:exr=""http://www.normerex.com/ReportExcelRender"">
+  <GroupTable Id=""Plates"">
+    <Header><Col>Plate</Col><Col>Status</Col></Header>
+    <Row><Col>1</Col><Col><Shape Type=""Oval"" /></Col></Row>
+  </GroupTable>
+  <Chart Id=""Chart"" Type=""ScatterXY"" exr:Width=""8"" exr:Float=""true"">
+    <Axis Id=""X"" Type=""Lin"" Title=""X"" /><Axis Id=""Y"" Type=""Lin"" Title=""Y"" />
+    <Data>
+      <Series Name=""First"" Type=""General"" exr:Float=""true""><Point X=""1"" Y=""2"" /></Series>
+      <Series Name=""Second"" Type=""General"" exr:Float=""true""><Point X=""3"" Y=""4"" /></Series>
+    </Data>
+  </Chart>
+</Report>"), folder["report.xlsx"], FileSaveFormat.Xlsx);
+
+                using (var stream = File.OpenRead(folder["report.xlsx"]))
+                {
+                    var drawing = (XSSFDrawing)((XSSFSheet)new XSSFWorkbook(stream).GetSheetAt(0)).GetDrawingPatriarch();
+                    Assert.Single(drawing.GetShapes().OfType<XSSFSimpleShape>());
+                    // The chart starts at column D, beside the table; each series table follows
+                    // the chart or the table before it with a blank column between.
+                    var series = drawing.GetCharts().Single().GetCTChart().plotArea.scatterChart[0].ser;
+                    Assert.Equal(new[] { "Sheet1!$M$2", "Sheet1!$P$2" }, series.Select(s => s.xVal.numRef.f));
+                }
+            }
+        }
+
+        [Fact]
         public void ValidationRefusesAnUnknownElement()
         {
             using (var folder = new ShippedConfig())

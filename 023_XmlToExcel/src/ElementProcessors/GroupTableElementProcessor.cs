@@ -530,7 +530,7 @@ namespace XmlToExcel.ElementProcessors
                         tableCell.ForeColour = tableCell.CellReps[0].ForeColour;
 
                     SetCellStyle(currentCell, tableCell, tableRowInfo, tableInfo, true, exportContext);
-                    SetCellBorder(currentCell, tableCell, tableInfo, tableRowInfo);
+                    SetCellBorder(currentCell, tableCell, tableInfo, tableRowInfo, exportContext);
 
                     // Text cells show only their first rep here, since CellCount 1 means no row
                     // had more than one rep for this column.
@@ -657,7 +657,7 @@ namespace XmlToExcel.ElementProcessors
                             {
                                 for (int pos = 1; pos < tableCell.ColumnInfo.MergeColumns; pos++)
                                 {
-                                    Cell cl = worksheet.Cells[exportContext.CurrentCellRow, exportContext.CurrentCellColumn + pos];
+                                    Cell cl = worksheet.Cells[exportContext.CurrentCellRow + diff, exportContext.CurrentCellColumn + pos];
                                     SetCellStyle(cl, tableCell, tableRowInfo, tableInfo, true, exportContext);
                                 }
                                 worksheet.Cells.Merge(currentCell.Row, currentCell.Column, 1, tableCell.ColumnInfo.MergeColumns);
@@ -728,7 +728,8 @@ namespace XmlToExcel.ElementProcessors
                 }
                 currentCell.PutValue(charValue);
                 var cellStyle = currentCell.GetStyle();
-                cellStyle.Font.Color = Color.FromName(cell.ShapeFillColour);
+                if (cell.ShapeFillColour != null)
+                    cellStyle.Font.Color = Color.FromName(cell.ShapeFillColour);
                 currentCell.SetStyle(cellStyle);
             }
             else
@@ -736,8 +737,11 @@ namespace XmlToExcel.ElementProcessors
                 // The shape is a 16 by 16 floating shape offset 2 into the cell. The spaces in the
                 // cell hold the column open under it.
                 Shape currentShape = currentCell.Worksheet.Shapes.AddAutoShape(cell.AutoShapeType, currentCell.Row, 2, currentCell.Column, 2, 16, 16);
-                currentShape.FillFormat.ForeColor = Color.FromName(cell.ShapeFillColour);
-                currentShape.LineFormat.BackColor = Color.FromName(cell.ShapeLineColour);
+                // A colour left out keeps the shape's default.
+                if (cell.ShapeFillColour != null)
+                    currentShape.FillFormat.ForeColor = Color.FromName(cell.ShapeFillColour);
+                if (cell.ShapeLineColour != null)
+                    currentShape.LineFormat.ForeColor = Color.FromName(cell.ShapeLineColour);
                 currentShape.Placement = PlacementType.FreeFloating;
                 currentCell.PutValue("   ");
             }
@@ -803,10 +807,10 @@ namespace XmlToExcel.ElementProcessors
             cell.SetStyle(cellStyle);
 
             if (setCellBorder)
-                SetCellBorder(cell, cellInfo, tableInfo, rowInfo);
+                SetCellBorder(cell, cellInfo, tableInfo, rowInfo, exportContext);
         }
 
-        private void SetCellBorder(Cell cell, TableCellInfo cellInfo, GroupTableInfo tableInfo, TableRowInfo rowInfo)
+        private void SetCellBorder(Cell cell, TableCellInfo cellInfo, GroupTableInfo tableInfo, TableRowInfo rowInfo, ExportContext exportContext)
         {
             Style cellStyle = cell.GetStyle();
 
@@ -830,15 +834,16 @@ namespace XmlToExcel.ElementProcessors
 
             // When horizontal, a repeated column draws its right border only on its last sheet
             // column and its left border only on its first, so the inner rep cells share no lines.
-            // Offset is compared directly against the sheet column index.
+            // Offset counts from the table's first column, where the rows start.
+            int tableColumn = cell.Column - exportContext.LastElementEndColumn;
             if (cellInfo.ColumnInfo.BorderType.HasFlag(BorderType.RightBorder))
             {
-                if (cellInfo.ColumnInfo.CellCount == 1 || cell.Column == cellInfo.ColumnInfo.Offset + cellInfo.ColumnInfo.CellCount - 1 || tableInfo.RepOrientation == GroupTableRepOrientation.Vertical)
+                if (cellInfo.ColumnInfo.CellCount == 1 || tableColumn == cellInfo.ColumnInfo.Offset + cellInfo.ColumnInfo.CellCount - 1 || tableInfo.RepOrientation == GroupTableRepOrientation.Vertical)
                     cellStyle.Borders[BorderType.RightBorder].LineStyle = CellBorderType.Thin;
             }
             if (cellInfo.ColumnInfo.BorderType.HasFlag(BorderType.LeftBorder))
             {
-                if (cellInfo.ColumnInfo.CellCount == 1 || cell.Column == cellInfo.ColumnInfo.Offset || tableInfo.RepOrientation == GroupTableRepOrientation.Vertical)
+                if (cellInfo.ColumnInfo.CellCount == 1 || tableColumn == cellInfo.ColumnInfo.Offset || tableInfo.RepOrientation == GroupTableRepOrientation.Vertical)
                     cellStyle.Borders[BorderType.LeftBorder].LineStyle = CellBorderType.Thin;
             }
 

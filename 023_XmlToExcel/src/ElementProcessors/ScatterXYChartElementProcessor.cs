@@ -370,7 +370,9 @@ namespace XmlToExcel.ElementProcessors
             if (!series.IsHidden)
             {
                 exportContext.LastVisibleObjectBaseRow = exportContext.CurrentCellRow;
-                exportContext.LastVisibleChartObjectBaseColumn = exportContext.CurrentCellColumn;
+                // Kept relative to the element's start column, as the floating placement above
+                // adds it to LastElementEndColumn.
+                exportContext.LastVisibleChartObjectBaseColumn = exportContext.CurrentCellColumn - exportContext.LastElementEndColumn;
 
                 if (series.Orientation == ChartSeriesOrientation.Horizontal)
                 {
