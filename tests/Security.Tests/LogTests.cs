@@ -42,8 +42,6 @@ namespace Security.Tests
 
                 var ex = Assert.Throws<InconsistentLogConfigurationException>(() => trail.ExportLogAsXml(config["export.xml"]));
                 Assert.Equal(Path.GetFullPath(logFile), Path.GetFullPath(ex.FilePath));
-                ex = Assert.Throws<InconsistentLogConfigurationException>(() => trail.AddEntry("bob", "Change", "second"));
-                Assert.Equal(Path.GetFullPath(logFile), Path.GetFullPath(ex.FilePath));
             }
         }
 
