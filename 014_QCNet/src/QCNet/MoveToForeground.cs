@@ -21,9 +21,6 @@ namespace QCNet
         private const int HWND_BOTTOM = 1;
         private const int HWND_TOP = 0;
         // function decleration
-        [DllImport("User32.dll")]
-        private static extern Int32 FindWindow(String ClassName,
-            String WindowName);
         [DllImport("user32.dll", SetLastError = true)]
         public static extern IntPtr SetActiveWindow(IntPtr hWnd);
         [DllImport("user32.dll")]
