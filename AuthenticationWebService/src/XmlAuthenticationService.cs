@@ -98,8 +98,8 @@ namespace AuthenticationWebService
 			try
 			{
 				Trace.WriteLine("Login");
-				string exceptionMessage;
-				return _authentication.LogIn(out exceptionMessage) ? null : "UserName or password do not match";
+				string providedUserName;
+				return _authentication.LogIn(out providedUserName) ? null : "UserName or password do not match";
 			}
 			catch (Exception e)
 			{
@@ -159,7 +159,7 @@ namespace AuthenticationWebService
 
 		private void RaiseLogOutCallback(string userName, LogOutType logOutType)
 		{
-			var deadIds = new List<IXmlAuthenticationServiceCallback>();
+			var deadCallbacks = new List<IXmlAuthenticationServiceCallback>();
 			foreach (var callback in _callbacks)
 			{
 				try
@@ -168,10 +168,10 @@ namespace AuthenticationWebService
 				}
 				catch (Exception)
 				{
-					deadIds.Add(callback);
+					deadCallbacks.Add(callback);
 				}
 			}
-			foreach (var callback in deadIds)
+			foreach (var callback in deadCallbacks)
 			{
 				_callbacks.Remove(callback);
 			}
