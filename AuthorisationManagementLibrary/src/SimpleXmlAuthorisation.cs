@@ -18,7 +18,7 @@ namespace AuthorisationManagementLibrary
 
 		private AuthorisationGroups _authorisationGroups = new AuthorisationGroups();
 		private AuthorisationDefinitions _authorisationDefinitions;
-		private string _authrisationGroupsFilePath;
+		private string _authorisationGroupsFilePath;
 
 		public SimpleXmlAuthorisation() { }
 
@@ -28,8 +28,8 @@ namespace AuthorisationManagementLibrary
 		/// </summary>
 		public void Initialise(string groupsConfig, string definitionsConfig)
 		{
-			_authrisationGroupsFilePath = groupsConfig;
-			_authorisationGroups = ConfigSerializer.Deserialize<AuthorisationGroups>(_authrisationGroupsFilePath);
+			_authorisationGroupsFilePath = groupsConfig;
+			_authorisationGroups = ConfigSerializer.Deserialize<AuthorisationGroups>(_authorisationGroupsFilePath);
 			_authorisationDefinitions = ConfigSerializer.Deserialize<AuthorisationDefinitions>(definitionsConfig);
 
 			_isInitialized = true;
@@ -58,9 +58,7 @@ namespace AuthorisationManagementLibrary
 
 		public IEnumerable<AuthorisationGroupTitle> GetAvailableAuthorisationGroups()
 		{
-			var availableAuthorisationGroups = _authorisationGroups.Group.Select(ag => new AuthorisationGroupTitle(ag.Id, ag.Name, ag.Description)).ToList();
-
-			return availableAuthorisationGroups;
+			return _authorisationGroups.Group.Select(ag => new AuthorisationGroupTitle(ag.Id, ag.Name, ag.Description)).ToList();
 		}
 
 		public AuthorisationGroup GetAuthorisationGroupDetails(string groupId)
@@ -68,18 +66,14 @@ namespace AuthorisationManagementLibrary
 			var authorisationGroup = _authorisationGroups.Group.SingleOrDefault(g => g.Id == groupId);
 			if (authorisationGroup == null) return null;
 
-			var convertedAuthorisationGroup = authorisationGroup.Convert(_authorisationDefinitions);
-
-			return convertedAuthorisationGroup;
+			return authorisationGroup.Convert(_authorisationDefinitions);
 		}
 
 		public AuthorisationGroup BuildGroupTemplate()
 		{
 			// A fresh Guid id keeps a new template from matching any stored group in update or
 			// name checks.
-			var convertedAuthorisationGroup = new AuthorisationGroupsGroup { Id = Guid.NewGuid().ToString() }.Convert(_authorisationDefinitions);
-
-			return convertedAuthorisationGroup;
+			return new AuthorisationGroupsGroup { Id = Guid.NewGuid().ToString() }.Convert(_authorisationDefinitions);
 		}
 
 		public void CreateAuthorisationGroup(AuthorisationGroup authorisationGroup)
@@ -99,8 +93,8 @@ namespace AuthorisationManagementLibrary
 		{
 			// Lookup by Id happens before validation, so an unknown id fails with "does not exist"
 			// rather than a name error.
-			var convertedAuthorisationGroup = _authorisationGroups.Group.SingleOrDefault(ag => ag.Id == authorisationGroup.Id);
-			if (convertedAuthorisationGroup == null)
+			var storedAuthorisationGroup = _authorisationGroups.Group.SingleOrDefault(ag => ag.Id == authorisationGroup.Id);
+			if (storedAuthorisationGroup == null)
 			{
 				throw new InvalidOperationException("Authorisation group does not exist");
 			}
@@ -108,7 +102,7 @@ namespace AuthorisationManagementLibrary
 			ValidateGroup(authorisationGroup);
 
 			// Replaces the group in place so its position in the saved file does not change.
-			var authorisationGroupIndex = Array.IndexOf(_authorisationGroups.Group, convertedAuthorisationGroup);
+			var authorisationGroupIndex = Array.IndexOf(_authorisationGroups.Group, storedAuthorisationGroup);
 			_authorisationGroups.Group[authorisationGroupIndex] = authorisationGroup.Convert(_authorisationDefinitions);
 
 			SaveChanges();
@@ -158,7 +152,7 @@ namespace AuthorisationManagementLibrary
 
 		private void SaveChanges()
 		{
-			ConfigSerializer.Serialize(_authrisationGroupsFilePath, _authorisationGroups);
+			ConfigSerializer.Serialize(_authorisationGroupsFilePath, _authorisationGroups);
 		}
 	}
 }
