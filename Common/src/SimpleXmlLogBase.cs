@@ -205,8 +205,7 @@ namespace Common
 
         protected string BuildLogFilePath(LogMasterLog log)
         {
-            var result = Path.Combine(_logFolder, log.Name) + "." + _logMaster.Extension;
-            return result;
+            return Path.Combine(_logFolder, log.Name) + "." + _logMaster.Extension;
         }
         
         private void ValidateLogFile(LogMasterLog lastLogFile)
@@ -288,9 +287,7 @@ namespace Common
 
         private string CalculateMasterChecksum()
         {
-            var dataString = GetMasterChecksumOriginalString();
-            var result = HashOps.CreateStringHash(dataString);
-            return result;
+            return HashOps.CreateStringHash(GetMasterChecksumOriginalString());
         }
 
         private bool CheckMasterChecksum()
