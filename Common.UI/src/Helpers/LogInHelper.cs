@@ -22,9 +22,8 @@ namespace Common.UI.Helpers
             // ShowDialog returns false or null for Cancel, Escape or closing the window; only OK
             // sets true and yields credentials.
             if (result != true) return null;
-            
-            var credentials = dlg.GetCredentials();
-            return credentials;
+
+            return dlg.GetCredentials();
         }
     }
 }

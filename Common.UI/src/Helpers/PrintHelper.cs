@@ -43,8 +43,8 @@ namespace Common.UI.Helpers
 
             // Divisor that scales screen widths to the page. Example: columns 100 and 200 with
             // spacing 4 give (108 + 208 - 8) / 780 ≈ 0.395, so printed widths ≈ 253 and ≈ 506.
-            var width = (dataGrid.Columns.Sum(c => c.ActualWidth + 2 * CellSpacing) - 2 * CellSpacing) / FlowDocumentWidth;
-            foreach (var column in dataGrid.Columns) table.Columns.Add(new TableColumn { Width = new GridLength(column.ActualWidth / width) });
+            var widthDivisor = (dataGrid.Columns.Sum(c => c.ActualWidth + 2 * CellSpacing) - 2 * CellSpacing) / FlowDocumentWidth;
+            foreach (var column in dataGrid.Columns) table.Columns.Add(new TableColumn { Width = new GridLength(column.ActualWidth / widthDivisor) });
 
             var headerGroup = GetHeaderGroup(dataGrid);
             var contentGroup = GetContentGroup(dataGrid);
@@ -52,8 +52,7 @@ namespace Common.UI.Helpers
             table.RowGroups.Add(headerGroup);
             table.RowGroups.Add(contentGroup);
 
-            var document = new FlowDocument(table) { ColumnWidth = FlowDocumentWidth, IsColumnWidthFlexible = false };
-            return document;
+            return new FlowDocument(table) { ColumnWidth = FlowDocumentWidth, IsColumnWidthFlexible = false };
         }
 
         private static TableRowGroup GetContentGroup(DataGrid dataGrid)
@@ -81,8 +80,7 @@ namespace Common.UI.Helpers
                         value = item.GetType().GetProperty(path.Path).GetValue(item, null).ToString();
                     }
                     catch { }
-                    var text = value;
-                    var tableCell = new TableCell(new Paragraph(new Run(text)));
+                    var tableCell = new TableCell(new Paragraph(new Run(value)));
                     contentRow.Cells.Add(tableCell);
                 }
 
