@@ -6,11 +6,11 @@ namespace MantaSecurity.ViewModel
 {
     public sealed class ApplyCommand : ICommand
     {
-        private MantaVM _view = new MantaVM();
+        private readonly MantaVM _viewModel;
 
-        public ApplyCommand(MantaVM view)
+        public ApplyCommand(MantaVM viewModel)
         {
-            _view = view;
+            _viewModel = viewModel;
         }
 
         public bool CanExecute(object parameter) 
@@ -22,18 +22,18 @@ namespace MantaSecurity.ViewModel
 
         public void Execute(object parameter)
         {
-            if (_view.UpdateConfiguration())
+            if (_viewModel.UpdateConfiguration())
                 MessageBox.Show("Configuration updated.", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
         }
     }
 
     public sealed class SetWinLogCommand : ICommand
     {
-        private MantaVM _view = new MantaVM();
+        private readonly MantaVM _viewModel;
 
-        public SetWinLogCommand(MantaVM view)
+        public SetWinLogCommand(MantaVM viewModel)
         {
-            _view = view;
+            _viewModel = viewModel;
         }
 
         public bool CanExecute(object parameter)
@@ -45,7 +45,7 @@ namespace MantaSecurity.ViewModel
 
         public void Execute(object parameter)
         {
-            _view.SetWinLogon();
+            _viewModel.SetWinLogon();
         }
     }
 }

@@ -27,12 +27,12 @@ namespace MantaSecurity
             _MantaVM.Password = txtPass.Password;
         }
 
-        private void btnCancel_Click_1(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }
 
-        private void btnOk_Click_1(object sender, RoutedEventArgs e)
+        private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             if (_MantaVM.UpdateConfiguration())
                 Close();
