@@ -156,20 +156,20 @@ namespace LoginLogsManagementLibrary
             // Operation element to a file that already holds earlier entries, without adding a
             // second declaration or needing a single root element. Encoding.Unicode writes UTF-16,
             // so every append to a file must use this same encoding.
-            XmlWriterSettings zSettings = new XmlWriterSettings
+            XmlWriterSettings settings = new XmlWriterSettings
             {
                 Encoding = Encoding.Unicode,
                 OmitXmlDeclaration = true,
                 ConformanceLevel = ConformanceLevel.Fragment
             };
 
-            LogMasterLog zLog = GetCurrentLog();
-            var mainLogFile = BuildLogFilePath(zLog);
+            LogMasterLog currentLog = GetCurrentLog();
+            var logFilePath = BuildLogFilePath(currentLog);
             // FileMode.Append creates the file if it is missing and always writes at its end. The
             // stream is closed by the using block before the checksum below is updated, so the
             // checksum is taken over the finished file.
-            using (FileStream mainLogFs = File.Open( mainLogFile, FileMode.Append, FileAccess.Write))
-            using (var logger = XmlWriter.Create(mainLogFs, zSettings))
+            using (FileStream logFileStream = File.Open( logFilePath, FileMode.Append, FileAccess.Write))
+            using (var logger = XmlWriter.Create(logFileStream, settings))
             {
                 logger.WriteStartElement("Operation");
                 // Date and time come from one clock reading, so they always agree.
@@ -194,13 +194,13 @@ namespace LoginLogsManagementLibrary
                 logger.WriteEndElement();
                 // Ends each entry with the settings' newline so every appended element starts on
                 // its own line.
-                logger.WriteString(zSettings.NewLineChars);
+                logger.WriteString(settings.NewLineChars);
                 // Pushes the buffered element into the file stream before the writer and stream
                 // are disposed.
                 logger.Flush();
             }
             // Update the hash value
-            UpdateLogFileChecksum(zLog);
+            UpdateLogFileChecksum(currentLog);
         }
 
         /// <summary>
