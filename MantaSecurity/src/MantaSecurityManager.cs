@@ -68,10 +68,9 @@ namespace MantaSecurity
                     Type mantaPreferencesType = Type.GetTypeFromProgID("MAdmin.MantaPreferences");
                     if (mantaPreferencesType != null)
                     {
-                        // For example, a ProductName of "X" gives "Log In to X". The cast turns
-                        // the dynamic result back into a string.
+                        // For example, a ProductName of "X" gives "Log In to X".
                         dynamic mantaPreferences = Activator.CreateInstance(mantaPreferencesType);
-                        windowTitle = (string)(windowTitle + (" to " + mantaPreferences.ProductName));
+                        windowTitle = windowTitle + " to " + mantaPreferences.ProductName;
                     }
                 }
                 else
@@ -173,7 +172,7 @@ namespace MantaSecurity
         /// <summary>
         /// The action on user log out.
         /// </summary>
-        private void _securityManager_UserLoggedOut(object arg1, LogOutEventArgs arg2)
+        private void _securityManager_UserLoggedOut(object sender, LogOutEventArgs e)
         {
             try
             {
@@ -182,11 +181,10 @@ namespace MantaSecurity
                 if (this.UserLoggedOut != null)
                 {
                     // The logout type is passed as an int so COM clients receive a plain number.
-                    this.UserLoggedOut((string)arg2.User, Convert.ToInt32(arg2.Type));
+                    this.UserLoggedOut((string)e.User, Convert.ToInt32(e.Type));
                 }
             }
             catch { }
-            return;
         }
 
         /// <summary>
