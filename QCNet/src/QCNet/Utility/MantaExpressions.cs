@@ -52,24 +52,21 @@ namespace QCNet.Utility
                 // The average helper's expression is the bare group name, with no function
                 // wrapper, unlike the pcv and sd helpers below.
                 string description = string.Format("Average of {0}", groupName);
-                var entry = new Tuple<string, string>(groupName, description);
-                yield return entry;
+                yield return new Tuple<string, string>(groupName, description);
             }
 
             foreach (var groupName in groupNames)
             {
                 string description = string.Format("%CV of {0}", groupName);
                 string value = string.Format("pcv([{0}])", groupName);
-                var entry = new Tuple<string, string>(value, description);
-                yield return entry;
+                yield return new Tuple<string, string>(value, description);
             }
 
             foreach (var groupName in groupNames)
             {
                 string description = string.Format("Standard Deviation of {0}", groupName);
                 string value = string.Format("sd([{0}])", groupName);
-                var entry = new Tuple<string, string>(value, description);
-                yield return entry;
+                yield return new Tuple<string, string>(value, description);
             }
         }
 
@@ -84,8 +81,7 @@ namespace QCNet.Utility
                 var lowestGroupNumber = layout.get_DetailLowestGroupNumOfType(welltype.Index);
                 for (int i = 0; i < wellTypeCount; i++)
                 {
-                    var name = string.Format("{0}{1}", welltype.Name, i + lowestGroupNumber);
-                    yield return name;
+                    yield return string.Format("{0}{1}", welltype.Name, i + lowestGroupNumber);
                 }
             }
         }
@@ -109,10 +105,10 @@ namespace QCNet.Utility
         {
             if (template.WellTypesManager == null) { throw new NullReferenceException("WellTypesManager is null"); }
             object selectedWellTypes = template.SelectedWellTypes;
-            WellTypesManager wellTypenager = template.WellTypesManager as WellTypesManager;
-            if (wellTypenager != null)
+            WellTypesManager wellTypesManager = template.WellTypesManager as WellTypesManager;
+            if (wellTypesManager != null)
             {
-                var native = wellTypenager.WellTypes;
+                var native = wellTypesManager.WellTypes;
                 // If SelectedWellTypes is not enumerable, or the manager is not a
                 // WellTypesManager, no well types are yielded and no error is raised.
                 var selectedIndexes = selectedWellTypes as System.Collections.IEnumerable;
@@ -126,7 +122,7 @@ namespace QCNet.Utility
             }
         }
 
-        internal static IEnumerable<Tuple<string, string>> GetTransformOutputVaraibleExpressions(ITransform transform)
+        internal static IEnumerable<Tuple<string, string>> GetTransformOutputVariableExpressions(ITransform transform)
         {
             for (int j = 0; j < transform.NumOutputVariables; j++)
             {
@@ -168,14 +164,13 @@ namespace QCNet.Utility
         {
             // A linear-fit transform is expected to also expose a fit method; the casts throw
             // InvalidCastException if it does not.
-            var manta = (ITransformWithAFitMethod)transformStandardCurveFit;
-            IMCFit mcFit = (IMCFit)manta.FitMethod;
+            var transformWithAFitMethod = (ITransformWithAFitMethod)transformStandardCurveFit;
+            IMCFit mcFit = (IMCFit)transformWithAFitMethod.FitMethod;
             foreach (var coeffName in GetCoeffNames(mcFit))
             {
                 var value = string.Format("#{0}.{1}", transformNumber, coeffName);
                 var description = GetDescriptionForFitNameAndCoeff(mcFit.Name, coeffName);
-                var entry = new Tuple<string, string>(value, description);
-                yield return entry;
+                yield return new Tuple<string, string>(value, description);
             }
 
             foreach (var goodnessDescription in GetGoodnessMeasureDescriptions(mcFit))

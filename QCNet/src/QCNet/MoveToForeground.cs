@@ -52,7 +52,7 @@ namespace QCNet
         /// <summary>
         /// Same steps as DoOnProcess, with the process name fixed to "MRunRes".
         /// </summary>
-        public static void PutMRuNResOnTopOfMMain5()
+        public static void PutMRunResOnTopOfMMain5()
         {
             // get all the process which have been specified by name  
             var processes = Process.GetProcessesByName("MRunRes");

@@ -20,7 +20,7 @@ namespace QCNet
 		private QCConfig _config;
 		
 		private void BringWindowToFront() {
-			MoveToForeground.PutMRuNResOnTopOfMMain5();
+			MoveToForeground.PutMRunResOnTopOfMMain5();
 		}
 		
 		public WindowConfigure()

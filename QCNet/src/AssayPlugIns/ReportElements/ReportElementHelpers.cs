@@ -31,8 +31,7 @@ namespace AssayPlugIns.ReportElements
         /// </summary>
         public static XAttribute AddSheetNameIfSpecified(XNamespace xNamespaceExr, string targetSheetName)
         {
-            var retVal = string.IsNullOrEmpty(targetSheetName) ? null : new XAttribute(xNamespaceExr + "SheetName", targetSheetName);
-            return retVal;
+            return string.IsNullOrEmpty(targetSheetName) ? null : new XAttribute(xNamespaceExr + "SheetName", targetSheetName);
         }
     }
 }

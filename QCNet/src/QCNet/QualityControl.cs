@@ -366,10 +366,10 @@ namespace QCNet
 				string expression = observationToTake.Item2;
 				int matrix = observationToTake.Item3;
 
-				double[] validResultsForFirstObservation;
+				double[] validResults;
 				EvaluationResult[] evaluations = GetResultsForObservation(arsFileNames, expression,
 				                                                          matrix,
-				                                                          out validResultsForFirstObservation);
+				                                                          out validResults);
 				// NumObservationsProcessed ends as the largest evaluation count over all slots,
 				// failed evaluations included. For example, 12 and 9 evaluations give 12.
 				if (evaluations.Length > NumObservationsProcessed)
@@ -379,13 +379,12 @@ namespace QCNet
 
 				// Rows follow the order of non-empty slots, not qcNum. With slots 1 and 3 set,
 				// slot 3's valid results land at index 1.
-				validObservationsResults.Add(validResultsForFirstObservation);				
+				validObservationsResults.Add(validResults);				
 				elements.Add(CreateReportChartElement(config, evaluations, qcNum));
 			}
 			// All slot charts go under a single Report root, in slot order.
-			var xDoc = new XDocument(new XElement("Report", elements.Select(e => e)));
-			string excelPath = ExportReport(config, xDoc);
-			return excelPath;
+			var xDoc = new XDocument(new XElement("Report", elements));
+			return ExportReport(config, xDoc);
 		}
 
 		private string ExportReport(QCConfig config, XDocument xDoc)
@@ -513,15 +512,15 @@ namespace QCNet
 
 		private static EvaluationResult[] GetResultsForObservation(QCConfig config, string[] arsFileNames,
 		                                                           string expression,
-		                                                           out double[] validResultsForFirstObservation)
+		                                                           out double[] validResults)
 		{
 			return GetResultsForObservation(arsFileNames, expression, config.Chart.Matrix,
-			                                out validResultsForFirstObservation);
+			                                out validResults);
 		}
 
 		private static EvaluationResult[] GetResultsForObservation(string[] arsFileNames, string expression,
 		                                                           int matrix,
-		                                                           out double[] validResultsForFirstObservation)
+		                                                           out double[] validResults)
 		{
 			// Evaluations run oldest to newest by the results file's last write time. Files with
 			// equal times keep the order GetEvaluations returned.
@@ -530,7 +529,7 @@ namespace QCNet
 
 			// Only evaluations without an error message contribute values. The returned array
 			// still holds the failed ones.
-			validResultsForFirstObservation =
+			validResults =
 				sortedEvaluations.Where(x => x.IsResult).Select(x => x.Result).ToArray();
 			return sortedEvaluations;
 		}

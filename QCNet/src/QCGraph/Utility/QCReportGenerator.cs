@@ -42,7 +42,7 @@ namespace QCGraph.Utility
             EvaluationResult[] includedObservations;
             // Splits the input by IsResult. Included observations keep their input order, so chart
             // indices line up with positions in this array.
-            ExcludedObservations(evaluations, out excludedObservations, out includedObservations);
+            SplitObservations(evaluations, out excludedObservations, out includedObservations);
 
             int[] indexObservationsOutsideLimits = null;
             // A chart needs at least two results. With fewer, the indices stay null and no row is
@@ -86,7 +86,7 @@ namespace QCGraph.Utility
         /// Partitions evaluations into failed (IsResult false) and included (IsResult true). If the
         /// input is already an array, it is used as is instead of being enumerated twice.
         /// </summary>
-        private static void ExcludedObservations(IEnumerable<EvaluationResult> evaluations, out EvaluationResult[] excludedObservations, out EvaluationResult[] includedObservations)
+        private static void SplitObservations(IEnumerable<EvaluationResult> evaluations, out EvaluationResult[] excludedObservations, out EvaluationResult[] includedObservations)
         {
             var array = evaluations as EvaluationResult[] ?? evaluations.ToArray();
             excludedObservations = array.Where(evaluation => !evaluation.IsResult).ToArray();
@@ -97,7 +97,7 @@ namespace QCGraph.Utility
         {
             EvaluationResult[] excludedObservations;
             EvaluationResult[] includedObservations;
-            ExcludedObservations(evaluations, out excludedObservations, out includedObservations);
+            SplitObservations(evaluations, out excludedObservations, out includedObservations);
 
             int[] indexObservationsOutsideLimits = null;
             // Same two-result minimum as the Levey-Jennings chart. Below it, no CUSUM chart is
@@ -145,10 +145,10 @@ namespace QCGraph.Utility
                             new XElement("Col", "Date", new XAttribute(XNamespaceExr + "AutoFit", true)),
                             new XElement("Col", "File", new XAttribute(XNamespaceExr + "AutoFit", true))
                             ),
-                    CreateRowsForIncludedObeservations(includedObservations));
+                    CreateRowsForIncludedObservations(includedObservations));
         }
 
-        private static IEnumerable<XElement> CreateRowsForIncludedObeservations(EvaluationResult[] includedObservations)
+        private static IEnumerable<XElement> CreateRowsForIncludedObservations(EvaluationResult[] includedObservations)
         {
             // Observation numbers are 1-based and follow array order, so the third included
             // observation shows as "3".
@@ -181,21 +181,21 @@ namespace QCGraph.Utility
                             new XElement("Col", "Date", new XAttribute(XNamespaceExr + "AutoFit", true)),
                             new XElement("Col", "File", new XAttribute(XNamespaceExr + "AutoFit", true))
                     ),
-                    CreateRowsForFailedObeservations(excludedObservations));
+                    CreateRowsForFailedObservations(excludedObservations));
         }
 
-        private static IEnumerable<XElement> CreateRowsForFailedObeservations(EvaluationResult[] excludedObservations)
+        private static IEnumerable<XElement> CreateRowsForFailedObservations(EvaluationResult[] excludedObservations)
         {
-            foreach (var observartion in excludedObservations)
+            foreach (var observation in excludedObservations)
             {
                 // Every failed row is yellow. It shows "-" instead of an observation number, and
                 // the error message instead of a result.
                 yield return new XElement("Row",
                         new XAttribute("BackColour", "Yellow"),
                         new XElement("Col", "-"),
-                        new XElement("Col", observartion.EvaluationErrorMessage),
-                        new XElement("Col", observartion.FilePathDate.ToString()),
-                        new XElement("Col", Path.GetFileNameWithoutExtension(observartion.FilePath)));
+                        new XElement("Col", observation.EvaluationErrorMessage),
+                        new XElement("Col", observation.FilePathDate.ToString()),
+                        new XElement("Col", Path.GetFileNameWithoutExtension(observation.FilePath)));
             }
         }
 

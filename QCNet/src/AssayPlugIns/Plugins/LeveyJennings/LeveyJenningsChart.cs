@@ -200,16 +200,16 @@ namespace AssayPlugIns.Plugins.LeveyJennings
 		/// <summary>
 		/// Creates the input data points.
 		/// </summary>
-		/// <param name="obeservations">The obeservations.</param>
+		/// <param name="observations">The observations.</param>
 		/// <returns>A sequence of <see cref="XElement"/>.</returns>
-		private static IEnumerable<XElement> CreateInputDataPoints(IEnumerable<double> obeservations)
+		private static IEnumerable<XElement> CreateInputDataPoints(IEnumerable<double> observations)
 		{
 			int observationIndex = 1;
-			foreach (var obeservation in obeservations)
+			foreach (var observation in observations)
 			{
 				// Values are formatted with the current culture.
 				yield return CreateDataPointElement(
-					observationIndex.ToString(), obeservation.ToString());
+					observationIndex.ToString(), observation.ToString());
 
 				observationIndex++;
 			}

@@ -14,9 +14,10 @@ namespace QCGraph.Utility
 
             // The query is lazy, so each file is loaded and evaluated only when enumerated.
             // Enumerating twice loads every file again.
-            return arsFilesToProcess.Select(file => new { file, results = LoadResults(file) })
-                                     .Select(e => new { e, evaluation = EvaluateWithErrorMessage(matrix, expression, e.results) })
-                                     .Select(e => new EvaluationResult(e.e.file, e.evaluation.Item1, e.evaluation.Item2));
+            return from file in arsFilesToProcess
+                   let results = LoadResults(file)
+                   let evaluation = EvaluateWithErrorMessage(matrix, expression, results)
+                   select new EvaluationResult(file, evaluation.Item1, evaluation.Item2);
 
         }
 

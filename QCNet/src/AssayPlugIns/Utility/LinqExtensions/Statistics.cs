@@ -32,7 +32,7 @@ namespace AssayPlugIns.Utility.LinqExtensions
 			var mean = source.Average();
 			// Dividing by n - 1 gives the sample (Bessel-corrected) variance, e.g. 2, 4, 6 have
 			// mean 4, squared deviations summing to 8, and variance 8 / 2 = 4.
-			return source.Aggregate(0.0, (subtotal, item) => subtotal + (item - mean) * (item - mean), totaSum => totaSum / (count - 1));
+			return source.Aggregate(0.0, (subtotal, item) => subtotal + (item - mean) * (item - mean), totalSum => totalSum / (count - 1));
 		}
 
 		/// <summary>
@@ -50,7 +50,7 @@ namespace AssayPlugIns.Utility.LinqExtensions
 			// each pass.
 			var mean = source.Average();
 			// Dividing by n gives the population variance, e.g. 2, 4, 6 give 8 / 3.
-			return source.Aggregate(0.0, (subtotal, item) => subtotal + (item - mean) * (item - mean), totaSum => totaSum / source.Count());
+			return source.Aggregate(0.0, (subtotal, item) => subtotal + (item - mean) * (item - mean), totalSum => totalSum / source.Count());
 		}
 
 		#endregion
@@ -64,9 +64,9 @@ namespace AssayPlugIns.Utility.LinqExtensions
 		/// <returns>The sample standard deviation.</returns>
 		public static double SampleStandardDeviation(this IEnumerable<double> source)
 		{
-			double sumSquared = SampleVariance(source);
+			double variance = SampleVariance(source);
 
-			return Math.Sqrt(sumSquared);
+			return Math.Sqrt(variance);
 		}
 
 		/// <summary>
@@ -88,9 +88,9 @@ namespace AssayPlugIns.Utility.LinqExtensions
 		/// <returns>The population standard deviation.</returns>
 		public static double PopulationStandardDeviation(this IEnumerable<double> source)
 		{
-			double sumSquared = PopulationVariance(source);
+			double variance = PopulationVariance(source);
 
-			return Math.Sqrt(sumSquared);
+			return Math.Sqrt(variance);
 		}
 
 		/// <summary>
@@ -112,17 +112,17 @@ namespace AssayPlugIns.Utility.LinqExtensions
 		/// <returns>The standard deviation %CV.</returns>
 		public static double SamplePercentageCV(this IEnumerable<double> source)
 		{
-			double sdAverage = source.Average();
+			double mean = source.Average();
 			// A zero mean returns 0 instead of dividing by zero, e.g. -1, 1 report a CV of 0
 			// although they vary.
-			if (sdAverage == 0.0)
+			if (mean == 0.0)
 			{
 				return 0.0;
 			}
 			double sd = SampleStandardDeviation(source);
 
 			// The CV is the SD as a percentage of the mean, e.g. sd 2 and mean 100 give 2.
-			return (100 * sd / sdAverage);
+			return (100 * sd / mean);
 		}
 
 		/// <summary>

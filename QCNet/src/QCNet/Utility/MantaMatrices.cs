@@ -15,10 +15,10 @@ namespace QCNet.Utility
         internal static IEnumerable<string> GetMatrixNames(AssayProtocol assayProtocol)
         {
             var usage = assayProtocol.MantaUsage as IReadConfigurationMantaUsage;
-            var NoMatrices = usage.NoMatrices;
+            var matrixCount = usage.NoMatrices;
 
             // The configured names come before transform outputs, in usage index order.
-            for (int i = 0; i < NoMatrices; i++)
+            for (int i = 0; i < matrixCount; i++)
             {
                 yield return usage[i];
             }

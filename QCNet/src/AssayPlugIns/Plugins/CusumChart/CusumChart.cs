@@ -26,12 +26,12 @@ namespace AssayPlugIns.Plugins.CusumChart
             var sd = includedObservationResults.SampleStandardDeviation();
             var cusumRange = sdRange*sd;
 
-            var fir = sd/2;
+            var k = sd/2;
 
             // The fourth parameter of CalculateCPlusCMinus is its starting value and the third is
             // k, so sd/2 is the slack (k) and both sums start at 0. Example: sd 2 gives k 1, so an
             // observation must exceed target+1 before C+ grows.
-            var cPlusCMinus = CalculateCPlusCMinus(includedObservationResults, targetValue, fir, 0).ToArray();
+            var cPlusCMinus = CalculateCPlusCMinus(includedObservationResults, targetValue, k, 0).ToArray();
 
             // Indexes are zero based positions in includedObservationResults, while the plotted X
             // values start at 1. Because C+ is never negative and C- never positive, only the
@@ -45,7 +45,7 @@ namespace AssayPlugIns.Plugins.CusumChart
             if (!String.IsNullOrEmpty(observationDescription))
                 title += String.Format("\r\n[{0}]", observationDescription);
 
-            var xElement = new XElement("Chart", new XAttribute("Id", "Chart"),
+            return new XElement("Chart", new XAttribute("Id", "Chart"),
                 ReportElementHelpers.AddSheetNameIfSpecified(exr, targetSheetName),
                 new XAttribute("Type", "ScatterXY"), new XAttribute("Title", "CUSUM"), new XAttribute("LegendPosition", "Bottom"), 
                     new XAttribute(exr+"Width","8"),
@@ -64,7 +64,6 @@ namespace AssayPlugIns.Plugins.CusumChart
                         new XAttribute("Max", maxY.ToString())),
                     new XElement("FitLine", new XAttribute("Type", "Defined")),
                     new XElement("Data", CreateCusumSeries(cPlusCMinus, cusumRange)));
-            return xElement;
         }
 
         /// <summary>
@@ -122,16 +121,16 @@ namespace AssayPlugIns.Plugins.CusumChart
             foreach (var element in CreateCusumUpperLowerSeries(1, cPlusCMinus.Length, cusumRange, "Dash", "Red"))
                 yield return element;
 
-            var x = cPlusCMinus.Select(c => c.Item1);
-            var y = cPlusCMinus.Select(c => c.Item2);
+            var cPlus = cPlusCMinus.Select(c => c.Item1);
+            var cMinus = cPlusCMinus.Select(c => c.Item2);
 
             yield return new XElement("Series",new XAttribute("Name", "C +"),new XAttribute("Type", "General"),new XAttribute(exr + "Hidden", true), 
                 new XElement("Appearance", new XAttribute("MarkerColour", "Blue"),
-                    new XAttribute("LineColour", "Blue"), new XAttribute("Marker", "Diamond")),CreateDataPoints(x));
+                    new XAttribute("LineColour", "Blue"), new XAttribute("Marker", "Diamond")),CreateDataPoints(cPlus));
 
             yield return new XElement("Series", new XAttribute("Name", "C -"), new XAttribute("Type", "General"), new XAttribute(exr + "Hidden", true),
                 new XElement("Appearance", new XAttribute("MarkerColour", "Green"),
-                    new XAttribute("LineColour", "Green"), new XAttribute("Marker", "Diamond")), CreateDataPoints(y));
+                    new XAttribute("LineColour", "Green"), new XAttribute("Marker", "Diamond")), CreateDataPoints(cMinus));
 
 
         }
