@@ -32,52 +32,52 @@ namespace SecurityManagementLibrary
 
         public ISecurityOptions GetOptions()
         {
-            int failedLogintCount, passwordAging, passwordHistoryCount, passwordMinLength, sessionDuration;
+            int failedLoginCount, passwordAging, passwordHistoryCount, passwordMinLength, sessionDuration;
             bool encryptPassword;
             string encryptionKey;          
 
             // Holds the key being read so the error message can name it. Each assignment must stay
             // ahead of its parse.
-            string currentListitem = "";
+            string currentKey = "";
             try
             {
                 AppSettingsSection appSettings = _settings.AppSettings;
 
-                currentListitem = FailedLoginCountKey;
+                currentKey = FailedLoginCountKey;
                 // A missing key makes Settings[key] null, and its Value access throws
                 // NullReferenceException, caught below. An out-of-range number throws
                 // OverflowException, which is not a FormatException and is rethrown unchanged by
                 // the last catch.
-                failedLogintCount = Int32.Parse(appSettings.Settings[FailedLoginCountKey].Value,
+                failedLoginCount = Int32.Parse(appSettings.Settings[FailedLoginCountKey].Value,
                                                 CultureInfo.InvariantCulture);
-                currentListitem = PasswordAgingKey;
+                currentKey = PasswordAgingKey;
                 passwordAging = Int32.Parse(appSettings.Settings[PasswordAgingKey].Value,
                                                 CultureInfo.InvariantCulture);
-                currentListitem = PasswordHistoryCountKey;
+                currentKey = PasswordHistoryCountKey;
                 passwordHistoryCount = Int32.Parse(appSettings.Settings[PasswordHistoryCountKey].Value,
                                                 CultureInfo.InvariantCulture);
-                currentListitem = PasswordMinLengthKey;
+                currentKey = PasswordMinLengthKey;
                 passwordMinLength = Int32.Parse(appSettings.Settings[PasswordMinLengthKey].Value,
                                                 CultureInfo.InvariantCulture);
-                currentListitem = SessionDurationKey;
+                currentKey = SessionDurationKey;
                 sessionDuration = Int32.Parse(appSettings.Settings[SessionDurationKey].Value,
                                                 CultureInfo.InvariantCulture);
-                currentListitem = EncryptPasswordKey;
+                currentKey = EncryptPasswordKey;
                 // Boolean.Parse ignores case and surrounding whitespace, so "True" and "false"
                 // both read correctly.
                 encryptPassword = Boolean.Parse(appSettings.Settings[EncryptPasswordKey].Value);
-                currentListitem = EncryptionKeyKey;
+                currentKey = EncryptionKeyKey;
                 // Only a missing key fails here. An empty value is accepted as the key.
                 encryptionKey = appSettings.Settings[EncryptionKeyKey].Value;
                 
             }
             catch (NullReferenceException ex)
             {
-                throw new SecurityManagerException(currentListitem + " setting was not present in the app configuration", ex);
+                throw new SecurityManagerException(currentKey + " setting was not present in the app configuration", ex);
             }
             catch (FormatException ex)
             {
-                throw new SecurityManagerException(currentListitem + " value has unexpected format", ex);
+                throw new SecurityManagerException(currentKey + " value has unexpected format", ex);
             }
             catch (Exception ex)
             {
@@ -85,7 +85,7 @@ namespace SecurityManagementLibrary
                 throw;
             }
 
-            return new SecurityOptions(failedLogintCount,
+            return new SecurityOptions(failedLoginCount,
                                        passwordAging,
                                        passwordHistoryCount,
                                        passwordMinLength, 

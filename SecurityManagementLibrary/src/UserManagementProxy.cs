@@ -156,7 +156,7 @@ namespace SecurityManagementLibrary
                         settings.IsLocked.ToString(CultureInfo.InvariantCulture).ToLowerInvariant() + ";");
             sb.Append("Group=" + settings.Group + ";");
             sb.Append("Level=" + settings.Level.ToString());
-            // skip pass history, last pass date and last lagin attempt
+            // skip pass history, last pass date and last login attempt
 
             return sb.ToString();    
         }
