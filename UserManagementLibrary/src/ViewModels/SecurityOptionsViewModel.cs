@@ -176,7 +176,7 @@ namespace UserManagementLibrary.ViewModels
 			// Disabled features export as 0: lockout off with a count of 5 exports 0. The key is
 			// exported as "" when encryption is off. Arguments are positional, so their order must
 			// match the SecurityOptions constructor.
-			var settings = new SecurityOptions(
+			return new SecurityOptions(
 				IsLockOutEnabled ? FailedLoginAttemptsCount : 0,
 				IsSessionEnabled ? SessionDuration : 0,
 				PasswordHistoryCount,
@@ -185,7 +185,6 @@ namespace UserManagementLibrary.ViewModels
 				EncryptPassword,
 				EncryptPassword ? EncryptionKey : ""
 				);
-			return settings;
 		}
 
 		public string this[string columnName]
@@ -204,8 +203,8 @@ namespace UserManagementLibrary.ViewModels
 				if (columnProperty == null) return null;
 				var validationResults = new List<ValidationResult>();
 				_validationContext.MemberName = columnName;
-				var dd = columnProperty.GetValue(this, null);
-				Validator.TryValidateProperty(dd, _validationContext, validationResults);
+				var value = columnProperty.GetValue(this, null);
+				Validator.TryValidateProperty(value, _validationContext, validationResults);
 				// Only the first failing attribute's message is shown.
 				return validationResults.Any() ? validationResults.First().ErrorMessage : null;
 			}

@@ -61,8 +61,7 @@ namespace UserManagementLibrary.Transactions
 
     public AuthorisationGroup GetAuthorisationGroupDetails(string groupId)
     {
-      var group = _groups.SingleOrDefault(g => g.Id == groupId);
-      return group;
+      return _groups.SingleOrDefault(g => g.Id == groupId);
     }
 
     public AuthorisationGroup BuildGroupTemplate()

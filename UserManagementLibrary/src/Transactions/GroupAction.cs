@@ -11,18 +11,18 @@ namespace UserManagementLibrary.Transactions
   internal class GroupAction
   {
     private readonly AuthorisationGroup _group;
-    private readonly string _groupId;
+    private readonly string _groupName;
 
     public GroupActionType Type { get; private set; }
 
     /// <summary>
-    /// Create and update carry a group and no id; remove carries an id and no group.
+    /// Create and update carry a group and no name; remove carries a name and no group.
     /// </summary>
-    private GroupAction(GroupActionType type, [CanBeNull] AuthorisationGroup group, [CanBeNull] string groupId)
+    private GroupAction(GroupActionType type, [CanBeNull] AuthorisationGroup group, [CanBeNull] string groupName)
     {
       Type = type;
       _group = group;
-      _groupId = groupId;
+      _groupName = groupName;
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ namespace UserManagementLibrary.Transactions
           authorisation.UpdateAuthorisationGroup(_group);
           break;
         case GroupActionType.Remove:
-          authorisation.RemoveAuthorisationGroup(_groupId);
+          authorisation.RemoveAuthorisationGroup(_groupName);
           break;
       }
     }
@@ -55,10 +55,10 @@ namespace UserManagementLibrary.Transactions
       return new GroupAction(GroupActionType.Update, authorisationGroup, null);
     }
 
-    public static GroupAction GetRemoveAction(string groupId)
+    public static GroupAction GetRemoveAction(string groupName)
     {
       // The value passed is handed unchanged to RemoveAuthorisationGroup on commit.
-      return new GroupAction(GroupActionType.Remove, null, groupId);
+      return new GroupAction(GroupActionType.Remove, null, groupName);
     }
   }
 }

@@ -45,7 +45,6 @@ namespace UserManagementLibrary
 
         private void Grid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            DataGridCellInfo cell = grid.CurrentCell;
             if (ViewModel.ModifyUserCommand.CanExecute(null))
             {
                 ViewModel.ModifyUserCommand.Execute(null);

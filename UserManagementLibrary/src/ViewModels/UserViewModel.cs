@@ -56,8 +56,8 @@ namespace UserManagementLibrary.ViewModels
         }
 
         private string _password = "";
-        [CustomValidation(typeof(CustomValidation), "CheckPaswordStrength")]
-        [CustomValidation(typeof(CustomValidation), "CheckPaswordUniqueness")]
+        [CustomValidation(typeof(CustomValidation), "CheckPasswordStrength")]
+        [CustomValidation(typeof(CustomValidation), "CheckPasswordUniqueness")]
         [Required(ErrorMessage = "Password is required.")]
         public string Password
         {
@@ -368,8 +368,7 @@ namespace UserManagementLibrary.ViewModels
                 _validationContext, errors);
 
                 // Only the first failing rule's message is shown.
-                var error = errors.Any() ? errors.First().ErrorMessage : null;
-                return error;
+                return errors.Any() ? errors.First().ErrorMessage : null;
             }
         }
 

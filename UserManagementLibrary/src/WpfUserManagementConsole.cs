@@ -40,11 +40,10 @@ namespace UserManagementLibrary
     {
             foreach (Window window in _openedWindows)
             {
-                Window currentWindow = window;
                 // The close is queued on the window's own dispatcher rather than run inline, so
                 // Close may be called from another thread and the loop never sees the list change
                 // under it.
-                window.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(currentWindow.Close));
+                window.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(window.Close));
             }
             // Not cleared here: each queued close runs OnWindowClosed, which removes its window,
             // so Closed is raised once, after the last one.

@@ -26,7 +26,7 @@ namespace UserManagementLibrary.Helpers
 				: ValidationResult.Success;
 		}
 
-		public static ValidationResult CheckPaswordStrength(object value, ValidationContext context)
+		public static ValidationResult CheckPasswordStrength(object value, ValidationContext context)
 		{
 			if (!(value is string))
 			{
@@ -52,7 +52,7 @@ namespace UserManagementLibrary.Helpers
 				: new ValidationResult(string.Format("Password is too weak. Minimum allowed length is {0} characters", minLength));
 		}
 
-		public static ValidationResult CheckPaswordUniqueness(object value, ValidationContext context)
+		public static ValidationResult CheckPasswordUniqueness(object value, ValidationContext context)
 		{
 			if (!(value is string))
 			{

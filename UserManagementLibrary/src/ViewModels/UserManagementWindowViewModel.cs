@@ -26,7 +26,7 @@ namespace UserManagementLibrary.ViewModels
         private readonly WinWpfAuditTrailConsole _auditTrailConsole = new WinWpfAuditTrailConsole();
 		private readonly WinWpfLogInLogConsole _logInLogConsole = new WinWpfLogInLogConsole();
 
-        private UserManagementLibrary.Transactions.TransactionUserManagement _userManagement;
+        private TransactionUserManagement _userManagement;
         private TransactionGroupManagement _groupManagement;
         private ILogInLog _logInLog;
         private IAuditTrail _auditTrail;
@@ -209,7 +209,6 @@ namespace UserManagementLibrary.ViewModels
             ValidateObjectState();
             _resetTimeOutAction();
             ISecurityOptions securityOptions = _securityOptionsManagement.GetOptions();
-            IEnumerable<AuthorisationGroupTitle> groups = _groupManagement.GetAvailableAuthorisationGroups();
             UserViewModel user = UserDetailsWindow.ShowModifyUserDialog(securityOptions, _userManagement.PasswordManagement, _users[SelectedUserRowIndex], _groupManagement, _resetTimeOutAction, IsUserSystemAdministrator);
             if (user == null) return;
             bool success;
@@ -255,7 +254,7 @@ namespace UserManagementLibrary.ViewModels
             }
         }
 
-        public void Initialise(UserManagementLibrary.Transactions.TransactionUserManagement userManagement, TransactionGroupManagement groupManagement, ISecurityOptionsManagement securityOptionsManagement, ILogInLog logInLog, IAuditTrail auditTrail, string userName, string loggedInLastSummary, Action resetTimeOutAction)
+        public void Initialise(TransactionUserManagement userManagement, TransactionGroupManagement groupManagement, ISecurityOptionsManagement securityOptionsManagement, ILogInLog logInLog, IAuditTrail auditTrail, string userName, string loggedInLastSummary, Action resetTimeOutAction)
         {
             // Each field is stored right after its null check, so a failing argument leaves the
             // object partly set up but still not initialised.

@@ -90,7 +90,7 @@ namespace UserManagementLibrary
 
 		private string ValidateNewPasswordStrength()
 		{
-			var result = CustomValidation.CheckPaswordStrength(
+			var result = CustomValidation.CheckPasswordStrength(
 				NewPasswordBox.Password,
 				new ValidationContext(_passwordMinLength, null, null));
 
@@ -101,7 +101,7 @@ namespace UserManagementLibrary
 
 		private string ValidateNewPasswordUniqueness()
 		{
-			var result = CustomValidation.CheckPaswordUniqueness(
+			var result = CustomValidation.CheckPasswordUniqueness(
 				NewPasswordBox.Password,
 				new ValidationContext(_passwordHistory, null, null));
 
