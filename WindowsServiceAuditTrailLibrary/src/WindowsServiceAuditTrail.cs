@@ -60,8 +60,8 @@ namespace WindowsServiceAuditTrailLibrary {
         #region private methods
 
         private Exception UnpackException(FaultException<LogExceptionDetails> faultException) {
-            // Only Inconsistency gets its own exception type with the file path; other types
-            // become a plain Exception carrying just the message.
+            // Only InconsistentConfiguration gets its own exception type with the file path; other
+            // types become a plain Exception carrying just the message.
             switch (faultException.Detail.Type) {
                 case LogExceptionType.InconsistentConfiguration:
                     return new InconsistentLogConfigurationException(
