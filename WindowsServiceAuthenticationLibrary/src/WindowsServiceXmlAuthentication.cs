@@ -117,7 +117,7 @@ namespace WindowsServiceAuthenticationLibrary {
         /// </summary>
         /// <returns></returns>
         public IEnumerable<IUserSettings> GetUsers() {
-            return _exceptionHelper.Wrap(() => { return _proxy.GetUsers(); }, default(UserSettings[]));
+            return _exceptionHelper.Wrap(() => _proxy.GetUsers(), default(UserSettings[]));
         }
         /// <summary>
         /// returns user settings for specific user name
@@ -240,10 +240,10 @@ namespace WindowsServiceAuthenticationLibrary {
                     // Kept so OnLoggedOut can name the user when the service supplies no name.
                     _cachedUserName = providedUserName = credentials.Value.UserName;
                     // try login
-                    string newUser = _exceptionHelper.Wrap(() => _proxy.LogInUser(credentials.Value.UserName, credentials.Value.Password), default(string));
+                    string loginError = _exceptionHelper.Wrap(() => _proxy.LogInUser(credentials.Value.UserName, credentials.Value.Password), default(string));
                     // The service returns null when the login succeeds. Any returned string counts
                     // as a failed login.
-                    _isLoggedIn = (newUser == null);
+                    _isLoggedIn = (loginError == null);
                     Trace.WriteLine("Login - manual: " + _isLoggedIn);
                 }
                 return _isLoggedIn;
