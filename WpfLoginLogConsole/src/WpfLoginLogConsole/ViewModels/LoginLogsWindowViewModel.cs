@@ -183,19 +183,19 @@ namespace WpfLoginLogConsole.ViewModels
         private void RefreshOperationList()
         {
             // generate name for temp file 
-            string guid = Guid.NewGuid().ToString();
+            string tempFile = Guid.NewGuid().ToString();
             // The GUID is resolved against the current working directory, so that directory must
             // be writable.
-            guid = Path.GetFullPath(guid);
+            tempFile = Path.GetFullPath(tempFile);
 
-            _logProvider.ExportLogAsXml(guid);
+            _logProvider.ExportLogAsXml(tempFile);
 
             // deserialize config data from XML
-            _loginLog = ConfigSerializer.Deserialize<LoginLog>(guid) ?? new LoginLog();
+            _loginLog = ConfigSerializer.Deserialize<LoginLog>(tempFile) ?? new LoginLog();
 
             // Runs only when deserialization does not throw; otherwise the temporary file stays on
             // disk.
-            File.Delete(guid);
+            File.Delete(tempFile);
 
             _allOperations.Clear();
 
