@@ -46,27 +46,23 @@ namespace XmlToExcel.ElementProcessors
             {
                 // .Value throws if the text does not parse as a number, and a fraction is cut off,
                 // so "2.7" gives 2.
-                int rowSpacingBefore = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[ROWSPACINGBEFORE, EXCELNAMESPACEURI].Value).Value;
-                elementInfo.RowSpacingBefore = rowSpacingBefore;
+                elementInfo.RowSpacingBefore = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[ROWSPACINGBEFORE, EXCELNAMESPACEURI].Value).Value;
             }
 
             if (xmlNode.Attributes[ROWSPACINGAFTER, EXCELNAMESPACEURI] != null)
             {
-                int rowSpacingAfter = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[ROWSPACINGAFTER, EXCELNAMESPACEURI].Value).Value;
-                elementInfo.RowSpacingAfter = rowSpacingAfter;
+                elementInfo.RowSpacingAfter = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[ROWSPACINGAFTER, EXCELNAMESPACEURI].Value).Value;
             }
 
             if (xmlNode.Attributes[FLOAT, EXCELNAMESPACEURI] != null)
             {
                 // bool.Parse accepts only "True" or "False", in any case; "1" or "yes" throws.
-                bool isFloated = bool.Parse(xmlNode.Attributes[FLOAT, EXCELNAMESPACEURI].Value);
-                elementInfo.IsFloated = isFloated;
+                elementInfo.IsFloated = bool.Parse(xmlNode.Attributes[FLOAT, EXCELNAMESPACEURI].Value);
             }
 
             if (xmlNode.Attributes[FLOATSPACING, EXCELNAMESPACEURI] != null)
             {
-                int floatObjectSpacing = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[FLOATSPACING, EXCELNAMESPACEURI].Value).Value;
-                elementInfo.FloatObjectSpacing = floatObjectSpacing;
+                elementInfo.FloatObjectSpacing = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[FLOATSPACING, EXCELNAMESPACEURI].Value).Value;
             }
 
             if (xmlNode.Attributes[SHEETNAME, EXCELNAMESPACEURI] != null)

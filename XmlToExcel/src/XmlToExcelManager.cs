@@ -99,8 +99,7 @@ namespace XmlToExcel
         /// object that contains all the parsed objects from the document.</returns>
         public static FileStructureInfo ParseXmlFile(string xmlFilePath)
         {
-            var fileStructure = FileDescriptor.ParseXmlFile(xmlFilePath);
-            return fileStructure;
+            return FileDescriptor.ParseXmlFile(xmlFilePath);
         }
 
         /// <summary>

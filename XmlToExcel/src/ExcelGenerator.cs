@@ -91,7 +91,7 @@ namespace XmlToExcel
           {
             // Columns just to the right of the widest content are collapsed by setting their width
             // to zero.
-            worksheet.Cells.Columns[exportContext.MaxCurrentCellColumn + j].Width = 0;
+            worksheet.Cells.Columns[exportContext.MaxCurrentCellColumn + j].Width = Constants.HIDDENCOLUMNWIDTH;
           }
           // Hide rows
           int rowSpacingAfter = sheet.Elements[sheet.Elements.Count - 1].RowSpacingAfter;
@@ -100,7 +100,7 @@ namespace XmlToExcel
           // below it collapse to zero height.
           for (int row = exportContext.CurrentCellRow - 1; row < exportContext.MaxCurrentCellRowHidden - rowSpacingAfter; row++)
           {
-            worksheet.Cells.Rows[row].Height = 0;
+            worksheet.Cells.Rows[row].Height = Constants.HIDDENROWHEIGHT;
           }
         }
 

@@ -30,14 +30,12 @@ namespace XmlToExcel.ElementProcessors
             if (xmlNode.Attributes[WIDTH, EXCELNAMESPACEURI] != null)
             {
                 // Width and height keep only the whole part of the number, so 12.9 gives 12.
-                int width = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[WIDTH, EXCELNAMESPACEURI].Value).Value;
-                chartInfo.Width = width;
+                chartInfo.Width = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[WIDTH, EXCELNAMESPACEURI].Value).Value;
             }
 
             if (xmlNode.Attributes[HEIGHT, EXCELNAMESPACEURI] != null)
             {
-                int height = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[HEIGHT, EXCELNAMESPACEURI].Value).Value;
-                chartInfo.Height = height;
+                chartInfo.Height = (int)HelperUtilities.TryParseNumericValue(xmlNode.Attributes[HEIGHT, EXCELNAMESPACEURI].Value).Value;
             }
 
             if (xmlNode.Attributes[LEGENDSHOW] != null)

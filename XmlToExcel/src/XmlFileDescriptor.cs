@@ -114,8 +114,7 @@ namespace XmlToExcel
         {
             using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(schemaFileName))
             {
-                XmlSchema result = XmlSchema.Read(stream, validator);
-                return result;
+                return XmlSchema.Read(stream, validator);
             }
         }
 

@@ -174,7 +174,7 @@ namespace XmlToExcel
 				// since there is no zero digit.
 				modular = (dividend - 1) % 26;
 				columnName = Convert.ToChar(65 + modular).ToString() + columnName;
-				dividend = (int)((dividend - modular) / 26);
+				dividend = (dividend - modular) / 26;
 			}
 			return columnName;
 		}
@@ -274,7 +274,7 @@ namespace XmlToExcel
 				{
 					tempCurrent += HelperUtilities.GetMaxColumnForChart(chart);
 				}
-				else if (element is TextInfo textElement)
+				else if (element is TextInfo)
 				{
 					tempCurrent += 1;
 				}

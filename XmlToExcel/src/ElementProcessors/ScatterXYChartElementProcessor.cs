@@ -38,7 +38,7 @@ namespace XmlToExcel.ElementProcessors
         protected const string APPEARANCE = "Appearance";
         protected const string MARKER = "Marker";
         protected const string MARKERSIZE = "MarkerSize";
-        protected const string MarkerColour = "MarkerColour";
+        protected const string MARKERCOLOUR = "MarkerColour";
         protected const string LINESHOW = "LineShow";
         protected const string LINECOLOUR = "LineColour";
         protected const string LINEWIDTH = "LineWidth";
@@ -127,8 +127,8 @@ namespace XmlToExcel.ElementProcessors
                         chartSeries.Appearance.Marker = (ChartSeriesAppearanceMarker)Enum.Parse(typeof(ChartSeriesAppearanceMarker), seriesAppearanceNode.Attributes[MARKER].Value);
                     if (seriesAppearanceNode.Attributes[MARKERSIZE] != null)
                         chartSeries.Appearance.MarkerSize = uint.Parse(seriesAppearanceNode.Attributes[MARKERSIZE].Value);
-                    if (seriesAppearanceNode.Attributes[MarkerColour] != null)
-                        chartSeries.Appearance.MarkerColour = seriesAppearanceNode.Attributes[MarkerColour].Value;
+                    if (seriesAppearanceNode.Attributes[MARKERCOLOUR] != null)
+                        chartSeries.Appearance.MarkerColour = seriesAppearanceNode.Attributes[MARKERCOLOUR].Value;
                     if (seriesAppearanceNode.Attributes[LINESHOW] != null)
                         chartSeries.Appearance.LineShow = bool.Parse(seriesAppearanceNode.Attributes[LINESHOW].Value);
                     if (seriesAppearanceNode.Attributes[LINECOLOUR] != null)
@@ -226,7 +226,6 @@ namespace XmlToExcel.ElementProcessors
             currentChart.Title.Text = chartInfo.Title;
             currentChart.Name = chartInfo.Id;
 
-            int currentSeriesIndex = 0;
             int currentXYSeriesNumberIndex;
             Series currentSeries;
             foreach (ChartSeries chartSeries in chartInfo.ChartSeries)
@@ -275,8 +274,6 @@ namespace XmlToExcel.ElementProcessors
                     currentSeries.Line.WeightPt = chartSeries.Appearance.LineWidth;
                     currentSeries.Line.Color = HelperUtilities.GetColourFromString(chartSeries.Appearance.LineColour);
                 }
-
-                currentSeriesIndex++;
             }
 
             /// Configure chart legend and axes
@@ -680,7 +677,7 @@ namespace XmlToExcel.ElementProcessors
                 if (parsedCellValue.HasValue)
                     currentCell.PutValue(parsedCellValue);
                 else
-                    currentCell.PutValue(cellValue.ToString());
+                    currentCell.PutValue(cellValue);
             }
         }
 

@@ -277,9 +277,8 @@ namespace XmlToExcel.ElementProcessors
             int rowSpan = 1;
             if (table.RepOrientation == GroupTableRepOrientation.Vertical)
             {
-                foreach (var t in tableRowInfo.TableCells)
+                foreach (TableCellInfo cell in tableRowInfo.TableCells)
                 {
-                    TableCellInfo cell = t;
                     if (cell.CellReps.Count > rowSpan)
                         rowSpan = cell.CellReps.Count;
                 }
@@ -327,21 +326,19 @@ namespace XmlToExcel.ElementProcessors
                 {
                     // Colours on a rep apply only to that rep. Colours on the cell itself are read
                     // below.
-                    int j = 0;
                     foreach (XmlNode rep in xmlReps)
                     {
-                        var tableCell = new TableCellRepInfo(rep.InnerText);
+                        var cellRep = new TableCellRepInfo(rep.InnerText);
 
                         //Set Background colour if exists
                         if (rep.Attributes[BACKCOLOUR] != null)
-                            tableCell.BackColour = rep.Attributes[BACKCOLOUR].Value;
+                            cellRep.BackColour = rep.Attributes[BACKCOLOUR].Value;
 
                         //Set ForeColour if exists
                         if (rep.Attributes[FORECOLOUR] != null)
-                            tableCell.ForeColour = rep.Attributes[FORECOLOUR].Value;
+                            cellRep.ForeColour = rep.Attributes[FORECOLOUR].Value;
 
-                        tableCellInfo.CellReps.Add(tableCell);
-                        j++;
+                        tableCellInfo.CellReps.Add(cellRep);
                     }
                 }
             }
@@ -389,8 +386,8 @@ namespace XmlToExcel.ElementProcessors
             {
                 GenerateTableRow(worksheet, exportContext, tableRowInfo, tableInfo);
 
-                //Adds a seperator if vertical and enabled
-                if (tableInfo.RepOrientation == GroupTableRepOrientation.Vertical) AddSeperatorBorder(worksheet, exportContext, tableInfo);
+                //Adds a separator if vertical and enabled
+                if (tableInfo.RepOrientation == GroupTableRepOrientation.Vertical) AddSeparatorBorder(worksheet, exportContext, tableInfo);
             }
 
             SetTableProperties(worksheet, exportContext, tableInfo);
@@ -401,7 +398,7 @@ namespace XmlToExcel.ElementProcessors
         /// draws the line, then resets the column. Callers rely on the column being back at the
         /// table start.
         /// </summary>
-        private void AddSeperatorBorder(Worksheet worksheet, ExportContext exportContext, GroupTableInfo tableInfo)
+        private void AddSeparatorBorder(Worksheet worksheet, ExportContext exportContext, GroupTableInfo tableInfo)
         {
             if (tableInfo.LineStyle == GroupTableLineStyle.None)
                 return;
@@ -515,7 +512,7 @@ namespace XmlToExcel.ElementProcessors
             // count, and the header always covers one.
             int rowDelta = 1;
             if (tableInfo.RepOrientation == GroupTableRepOrientation.Vertical && !tableRowInfo.IsHeader)
-                rowDelta = GetColumnSpan(tableRowInfo);
+                rowDelta = GetRowSpan(tableRowInfo);
 
             foreach (TableCellInfo tableCell in tableRowInfo.TableCells)
             {
@@ -539,7 +536,7 @@ namespace XmlToExcel.ElementProcessors
                     else
                         SetCellContent(currentCell, tableCell, exportContext);
 
-                    int colHeightDiff = 1;
+                    int colWidthDiff = 1;
 
                     //Merge if needed for header for both orientations
                     if (tableRowInfo.IsHeader && tableCell.ColumnInfo.MergeColumns > 1)
@@ -550,7 +547,7 @@ namespace XmlToExcel.ElementProcessors
                             SetCellStyle(cl, tableCell, tableRowInfo,tableInfo, true, exportContext);
                         }
                         worksheet.Cells.Merge(currentCell.Row, currentCell.Column, 1, tableCell.ColumnInfo.MergeColumns);
-                        colHeightDiff = tableCell.ColumnInfo.MergeColumns;
+                        colWidthDiff = tableCell.ColumnInfo.MergeColumns;
                     }
                     else if (tableInfo.RepOrientation == GroupTableRepOrientation.Vertical && tableRowInfo.RowSpan > 1 && !tableRowInfo.IsHeader)
                     {
@@ -566,11 +563,11 @@ namespace XmlToExcel.ElementProcessors
                             SetCellStyle(cl, tableCell, tableRowInfo, tableInfo, true, exportContext);
                         }
                         worksheet.Cells.Merge(currentCell.Row, currentCell.Column, tableRowInfo.RowSpan, mergeColCount);
-                        colHeightDiff = mergeColCount;
+                        colWidthDiff = mergeColCount;
                     }
 
                     // Advance past the merged width, or by one when nothing was merged.
-                    exportContext.CurrentCellColumn += colHeightDiff;
+                    exportContext.CurrentCellColumn += colWidthDiff;
                 }
                 else
                 {
@@ -684,29 +681,29 @@ namespace XmlToExcel.ElementProcessors
             exportContext.CurrentCellColumn = exportContext.LastElementEndColumn;
         }
 
-        private int GetColumnSpan(TableRowInfo tableRowInfo)
+        private int GetRowSpan(TableRowInfo tableRowInfo)
         {
-            int colSpan = 1;
+            int rowSpan = 1;
             foreach (TableCellInfo tableCell in tableRowInfo.TableCells)
             {
-                if (tableCell.CellReps.Count > colSpan)
-                    colSpan = tableCell.CellReps.Count;
+                if (tableCell.CellReps.Count > rowSpan)
+                    rowSpan = tableCell.CellReps.Count;
             }
-            return colSpan;
+            return rowSpan;
         }
 
         private void SetCellContent(Cell currentCell, string cellValue)
         {
             if (cellValue != null)
             {
-                bool isEmpty;
+                bool isSpecialNumber;
                 double numValue;
 
-                // Text that parses as a number is stored as a number. Blank text is stored as an
+                // Text that parses as a number is stored as a number, and infinity or NaN as an
                 // empty string. A null value leaves the cell untouched.
-                if (HelperUtilities.TryParseNumericValue(cellValue, out numValue, out isEmpty) && !isEmpty)
+                if (HelperUtilities.TryParseNumericValue(cellValue, out numValue, out isSpecialNumber) && !isSpecialNumber)
                     currentCell.PutValue(numValue);
-                else if (isEmpty)
+                else if (isSpecialNumber)
                     currentCell.PutValue(String.Empty);
                 else
                     currentCell.PutValue(cellValue);

@@ -12,8 +12,8 @@ namespace XmlToExcel.ObjectModel
         /// Default size is 10 wide by 18 high; the values are whole units, taken from the source
         /// after any fraction is cut off.
         /// </summary>
-        private int width = 10;
-        private int height = 18;
+        private int width = Constants.CHARTWIDTH;
+        private int height = Constants.CHARTHEIGHT;
         /// <summary>
         /// A legend is shown on the right unless the source says otherwise.
         /// </summary>

@@ -9,16 +9,16 @@ namespace XmlToExcel.ObjectModel
         private string id;
         private bool isFloated;
         private string sheetName;
-        private int rowSpacingBefore = 0;
+        private int rowSpacingBefore = Constants.ELEMENTSPACINGBEFORE;
         /// <summary>
         /// By default no rows come before an element and two blank rows follow it.
         /// </summary>
-        private int rowSpacingAfter = 2;
+        private int rowSpacingAfter = Constants.ELEMENTSPACINGAFTER;
         /// <summary>
         /// When floated, one column is left between this element and the one beside it unless the
         /// source says otherwise.
         /// </summary>
-        private int floatObjectSpacing = 1;
+        private int floatObjectSpacing = Constants.FLOATOBJECTSPACING;
 
         public ElementInfo(string id)
         {
